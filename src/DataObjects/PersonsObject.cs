@@ -711,7 +711,7 @@ namespace LorvoNia.DataObjects
 
             // Each Read moves to the next row and builds one object from it. An empty result gives
             // an empty list, never null.
-            using (OdbcDataReader reader = MyDBISAMDb_Import.ExecuteReader(stmt, parameters))
+            using (OdbcDataReader reader = MyDBISAMDb.ExecuteReader(stmt, parameters))
             {
                 while (reader.Read())
                 {
@@ -772,13 +772,13 @@ namespace LorvoNia.DataObjects
                     parameters.Add(new OdbcParameter("?", ob.CustomerNumber));
                     
 
-                    MyDBISAMDb_Import.ExecuteCommand(stmt, parameters.ToArray());
+                    MyDBISAMDb.ExecuteCommand(stmt, parameters.ToArray());
                     
                     // The new record's id is taken as the highest CustomerID in the table after
                     // the insert. It is set through the property, so listeners get a CustomerID
                     // change.
                     stmt = "select max(" + PersonsObject.IdColumnName + ") from " + PersonsObject.TableName;
-                    ob.CustomerID = Convert.ToInt32(MyDBISAMDb_Import.ExecuteScalar(stmt, new OdbcParameter[0]));
+                    ob.CustomerID = Convert.ToInt32(MyDBISAMDb.ExecuteScalar(stmt, new OdbcParameter[0]));
                 }
                 catch (Exception ex)
                 {
@@ -918,7 +918,7 @@ namespace LorvoNia.DataObjects
                     try
                     {
                         if (execUpdate)
-                            MyDBISAMDb_Import.ExecuteCommand(stmt, parameters.ToArray());
+                            MyDBISAMDb.ExecuteCommand(stmt, parameters.ToArray());
                     }
                     catch (Exception ex)
                     {
@@ -952,7 +952,7 @@ namespace LorvoNia.DataObjects
             {
                 string stmt = "delete from Customers where CustomerID = ?";
                 OdbcParameter parameter = new OdbcParameter("?", ob.CustomerID);
-                MyDBISAMDb_Import.ExecuteCommand(stmt, new OdbcParameter[] { parameter });
+                MyDBISAMDb.ExecuteCommand(stmt, new OdbcParameter[] { parameter });
             }
             catch (Exception ex)
             {
@@ -969,7 +969,7 @@ namespace LorvoNia.DataObjects
             // Nachname, Vorname, Geburtsdatum and Kundennummer are the column names the returned
             // DataTable exposes. Rows come sorted by LastName, and only the first result table is
             // returned.
-            ds = MyDBISAMDb_Import.ExecuteDataSet(@"SELECT 
+            ds = MyDBISAMDb.ExecuteDataSet(@"SELECT 
                                              CustomerID, 
                                              LastName as Nachname, 
                                              FirstName as Vorname,
@@ -998,7 +998,7 @@ namespace LorvoNia.DataObjects
                                            ORDER BY
                                            LastName", id);
 
-            ds = MyDBISAMDb_Import.ExecuteDataSet(pSQL, new OdbcParameter[0]);
+            ds = MyDBISAMDb.ExecuteDataSet(pSQL, new OdbcParameter[0]);
             return ds.Tables[0];
         }
 
@@ -1040,7 +1040,7 @@ namespace LorvoNia.DataObjects
                                                  ORDER BY
                                                  LastName";
 
-                ds = MyDBISAMDb_Import.ExecuteDataSet(pSQL, new OdbcParameter[]
+                ds = MyDBISAMDb.ExecuteDataSet(pSQL, new OdbcParameter[]
                 {
                     new OdbcParameter("?", serialnumberLeft),
                     new OdbcParameter("?", serialnumberRight),
@@ -1065,7 +1065,7 @@ namespace LorvoNia.DataObjects
                                              ORDER BY
                                              LastName";
 
-                ds = MyDBISAMDb_Import.ExecuteDataSet(pSQL, new OdbcParameter[]
+                ds = MyDBISAMDb.ExecuteDataSet(pSQL, new OdbcParameter[]
                 {
                     new OdbcParameter("?", serialnumberLeft),
                     new OdbcParameter("?", serialnumberLeft)
@@ -1090,7 +1090,7 @@ namespace LorvoNia.DataObjects
                                              ORDER BY
                                              LastName";
 
-                ds = MyDBISAMDb_Import.ExecuteDataSet(pSQL, new OdbcParameter[]
+                ds = MyDBISAMDb.ExecuteDataSet(pSQL, new OdbcParameter[]
                 {
                     new OdbcParameter("?", serialnumberRight),
                     new OdbcParameter("?", serialnumberRight)

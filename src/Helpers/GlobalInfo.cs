@@ -7,7 +7,6 @@ namespace LorvoNia.Helpers
     using System.IO;
     using System.Reflection;
     using System.Windows.Forms;
-    using Utility;
     public sealed class GlobalInfo
     {
         private static MultiDb.DatabaseType m_databaseType;
