@@ -3,6 +3,7 @@
 // calls only.
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Telerik.WinControls
@@ -29,15 +30,73 @@ namespace Telerik.WinControls
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, RadMessageIcon icon)
         {
-            MessageBoxIcon boxIcon = MessageBoxIcon.None;
-            switch (icon)
+            using (RadMessageBoxForm form = new RadMessageBoxForm(text, caption, buttons, icon))
             {
-                case RadMessageIcon.Info: boxIcon = MessageBoxIcon.Information; break;
-                case RadMessageIcon.Question: boxIcon = MessageBoxIcon.Question; break;
-                case RadMessageIcon.Exclamation: boxIcon = MessageBoxIcon.Exclamation; break;
-                case RadMessageIcon.Error: boxIcon = MessageBoxIcon.Error; break;
+                return owner == null ? form.ShowDialog() : form.ShowDialog(owner);
             }
-            return owner == null ? MessageBox.Show(text, caption, buttons, boxIcon) : MessageBox.Show(owner, text, caption, buttons, boxIcon);
+        }
+    }
+
+    /// <summary>
+    /// The message box window: icon (its kind in the picture box's Tag), text and one button per
+    /// answer.
+    /// </summary>
+    public class RadMessageBoxForm : Form
+    {
+        public RadMessageBoxForm(string text, string caption, MessageBoxButtons buttons, RadMessageIcon icon)
+        {
+            Text = caption;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = false;
+            MaximizeBox = false;
+            ShowInTaskbar = false;
+            AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+
+            TableLayoutPanel layout = new TableLayoutPanel();
+            layout.AutoSize = true;
+            layout.ColumnCount = 2;
+            layout.Padding = new Padding(10);
+            Controls.Add(layout);
+
+            PictureBox picture = new PictureBox();
+            picture.Tag = icon;
+            picture.Size = new Size(32, 32);
+            Icon systemIcon = icon == RadMessageIcon.Info ? SystemIcons.Information
+                : icon == RadMessageIcon.Question ? SystemIcons.Question
+                : icon == RadMessageIcon.Exclamation ? SystemIcons.Exclamation
+                : icon == RadMessageIcon.Error ? SystemIcons.Error : null;
+            picture.Image = systemIcon == null ? null : systemIcon.ToBitmap();
+            picture.Visible = systemIcon != null;
+            layout.Controls.Add(picture, 0, 0);
+
+            Label label = new Label();
+            label.Text = text;
+            label.AutoSize = true;
+            label.MaximumSize = new Size(500, 0);
+            label.Margin = new Padding(6, 8, 6, 12);
+            layout.Controls.Add(label, 1, 0);
+
+            FlowLayoutPanel buttonPanel = new FlowLayoutPanel();
+            buttonPanel.AutoSize = true;
+            buttonPanel.Anchor = AnchorStyles.Right;
+            layout.Controls.Add(buttonPanel, 1, 1);
+            DialogResult[] results = buttons == MessageBoxButtons.OK ? new[] { DialogResult.OK }
+                : buttons == MessageBoxButtons.OKCancel ? new[] { DialogResult.OK, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No }
+                : buttons == MessageBoxButtons.YesNoCancel ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.RetryCancel ? new[] { DialogResult.Retry, DialogResult.Cancel }
+                : new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
+            foreach (DialogResult result in results)
+            {
+                Button button = new Button();
+                button.Text = result.ToString();
+                button.DialogResult = result;
+                buttonPanel.Controls.Add(button);
+            }
+            AcceptButton = (IButtonControl)buttonPanel.Controls[0];
+            CancelButton = (IButtonControl)buttonPanel.Controls[buttonPanel.Controls.Count - 1];
         }
     }
 

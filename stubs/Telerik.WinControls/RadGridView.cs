@@ -292,8 +292,6 @@ namespace Telerik.WinControls.UI
             View.AllowUserToOrderColumns = allowColumnReorder;
             View.AllowUserToResizeRows = allowRowResize;
             View.AlternatingRowsDefaultCellStyle.BackColor = enableAlternatingRowColor ? Color.AliceBlue : Color.Empty;
-            View.AutoSizeColumnsMode = autoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill
-                ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
 
             if (View.Columns.Count != columns.Count || View.Rows.Count != rows.Count)
             {
@@ -318,7 +316,16 @@ namespace Telerik.WinControls.UI
                 viewColumn.HeaderText = column.HeaderText;
                 viewColumn.Visible = column.IsVisible;
                 viewColumn.ReadOnly = column.ReadOnly || !allowEditRow;
-                viewColumn.Width = column.Width;
+                viewColumn.AutoSizeMode = autoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill
+                    ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.None;
+                if (autoSizeColumnsMode != GridViewAutoSizeColumnsMode.Fill)
+                {
+                    viewColumn.Width = column.Width;
+                }
+                else
+                {
+                    viewColumn.FillWeight = column.Width;
+                }
                 viewColumn.DisplayIndex = i;
             }
             for (int r = 0; r < rows.Count; r++)
