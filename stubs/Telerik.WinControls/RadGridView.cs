@@ -316,17 +316,18 @@ namespace Telerik.WinControls.UI
                 viewColumn.HeaderText = column.HeaderText;
                 viewColumn.Visible = column.IsVisible;
                 viewColumn.ReadOnly = column.ReadOnly || !allowEditRow;
-                viewColumn.AutoSizeMode = autoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill
-                    ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.None;
-                if (autoSizeColumnsMode != GridViewAutoSizeColumnsMode.Fill)
-                {
-                    viewColumn.Width = column.Width;
-                }
-                else
-                {
-                    viewColumn.FillWeight = column.Width;
-                }
+                viewColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                viewColumn.Width = column.Width;
+                viewColumn.FillWeight = column.Width;
                 viewColumn.DisplayIndex = i;
+            }
+            if (autoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill)
+            {
+                // Set after the visibility of every column is known, so the visible ones share the width.
+                foreach (DataGridViewColumn viewColumn in View.Columns)
+                {
+                    viewColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+                }
             }
             for (int r = 0; r < rows.Count; r++)
             {
