@@ -407,11 +407,6 @@ namespace Telerik.WinControls.UI
             get { return masterTemplate.Columns; }
         }
 
-        public GridViewRowCollection Rows
-        {
-            get { return masterTemplate.Rows; }
-        }
-
         public bool AllowEditRow
         {
             get { return masterTemplate.AllowEditRow; }

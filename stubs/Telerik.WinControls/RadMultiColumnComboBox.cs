@@ -26,7 +26,7 @@ namespace Telerik.WinControls.UI
 
         public GridViewRowCollection Rows
         {
-            get { return editorControl.Rows; }
+            get { return editorControl.MasterTemplate.Rows; }
         }
     }
 

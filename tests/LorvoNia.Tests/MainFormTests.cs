@@ -82,8 +82,8 @@ namespace LorvoNia.Tests
                     RadGridView old = Grid(form, "gvSQLServer");
                     Assert.Equal(new[] { "Last Name", "First Name", "Date of birth", "Import" }, VisibleHeaders(old));
                     Assert.Equal(new[] { "Import" }, old.Columns.Where(c => !c.ReadOnly).Select(c => c.Name));
-                    Assert.Equal(new[] { "Müller", "Smith", "Zander" }, old.Rows.Select(r => ((Customer)r.DataBoundItem).LastName));
-                    Assert.Null(old.Rows[0].Cells["Import"].Value);
+                    Assert.Equal(new[] { "Müller", "Smith", "Zander" }, old.MasterTemplate.Rows.Select(r => ((Customer)r.DataBoundItem).LastName));
+                    Assert.Null(old.MasterTemplate.Rows[0].Cells["Import"].Value);
 
                     DataGridView view = View(old);
                     Assert.Equal(4, view.Columns.Cast<DataGridViewColumn>().Count(c => c.Visible));
@@ -91,12 +91,12 @@ namespace LorvoNia.Tests
                     Assert.False(view.ReadOnly || view.Columns["Import"].ReadOnly);
                     // A tick the user commits in the view reaches the row's Import cell.
                     view.Rows[1].Cells["Import"].Value = true;
-                    Assert.Equal(true, old.Rows[1].Cells["Import"].Value);
+                    Assert.Equal(true, old.MasterTemplate.Rows[1].Cells["Import"].Value);
 
                     RadGridView neu = Grid(form, "gvDBIsam");
                     Assert.Equal(new[] { "Last Name", "First Name", "Date of birth" }, VisibleHeaders(neu));
                     Assert.All(neu.Columns, c => Assert.True(c.ReadOnly));
-                    Assert.Equal("Neu", ((Customer)neu.Rows.Single().DataBoundItem).LastName);
+                    Assert.Equal("Neu", ((Customer)neu.MasterTemplate.Rows.Single().DataBoundItem).LastName);
                     Assert.True(View(neu).Columns.Cast<DataGridViewColumn>().All(c => c.ReadOnly));
                 }
             });
@@ -117,8 +117,8 @@ namespace LorvoNia.Tests
                     using (MainForm form = new MainForm())
                     {
                         form.Show();
-                        Assert.Equal(3, Grid(form, "gvSQLServer").Rows.Count);
-                        Assert.Empty(Grid(form, "gvDBIsam").Rows);
+                        Assert.Equal(3, Grid(form, "gvSQLServer").MasterTemplate.Rows.Count);
+                        Assert.Empty(Grid(form, "gvDBIsam").MasterTemplate.Rows);
                     }
                 });
             }
@@ -146,7 +146,7 @@ namespace LorvoNia.Tests
                     form.Show();
                     Click(form, "btnSelectAll");
                     RadGridView old = Grid(form, "gvSQLServer");
-                    Assert.All(old.Rows, r => Assert.Equal(true, r.Cells["Import"].Value));
+                    Assert.All(old.MasterTemplate.Rows, r => Assert.Equal(true, r.Cells["Import"].Value));
                     DataGridView view = View(old);
                     Assert.All(view.Rows.Cast<DataGridViewRow>(), r => Assert.Equal(true, r.Cells["Import"].Value));
                 }
@@ -182,15 +182,15 @@ namespace LorvoNia.Tests
                 {
                     form.Show();
                     RadGridView old = Grid(form, "gvSQLServer");
-                    old.Rows[0].Cells["Import"].Value = true;
-                    old.Rows[1].Cells["Import"].Value = true;
+                    old.MasterTemplate.Rows[0].Cells["Import"].Value = true;
+                    old.MasterTemplate.Rows[1].Cells["Import"].Value = true;
                     Click(form, "btnTransfer");
                     Db.Use(MultiDb.DatabaseType.DBIsam);
                     Assert.Single(Customer.GetAll());
 
                     Click(form, "btnTransfer");
-                    Assert.All(old.Rows, r => Assert.Equal(false, r.Cells["Import"].Value));
-                    Assert.Equal(new[] { "Neu", "Müller", "Smith" }, Grid(form, "gvDBIsam").Rows.Select(r => ((Customer)r.DataBoundItem).LastName));
+                    Assert.All(old.MasterTemplate.Rows, r => Assert.Equal(false, r.Cells["Import"].Value));
+                    Assert.Equal(new[] { "Neu", "Müller", "Smith" }, Grid(form, "gvDBIsam").MasterTemplate.Rows.Select(r => ((Customer)r.DataBoundItem).LastName));
                 }
             });
             Assert.Equal(new[] { "Transfer selected customers?", "Transfer selected customers?" }, ui.Seen.Select(d => d.Text));

@@ -36,19 +36,12 @@ namespace LorvoNia.Tests
             Assert.Equal(c.First_Created.Value, loaded.First_Created.Value, TimeSpan.FromMilliseconds(5));
             Assert.False(loaded.IsModified());
 
-            StringWriter log = new StringWriter();
-            MultiDb.Log = log;
-            MultiDb.LoggindEnabled = true;
-            try
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
             {
                 loaded.City = "Berlin";
                 Customer.Save(loaded);
-            }
-            finally
-            {
-                MultiDb.LoggindEnabled = false;
-            }
-            Assert.Contains("update customers set [City] = @City where [CustomerID] = @__identity", log.ToString());
+            });
+            Assert.Contains("update customers set [City] = @City where [CustomerID] = @__identity", log);
             Assert.Equal("Berlin", Customer.GetByID(c.CustomerID).City);
 
             Customer other = Customer.GetByID(c.CustomerID);
@@ -158,20 +151,13 @@ namespace LorvoNia.Tests
         [Fact]
         public void MultiDbRunsCommandsInAndOutsideTransactionsAndLogsThem()
         {
-            StringWriter log = new StringWriter();
-            MultiDb.Log = log;
-            MultiDb.LoggindEnabled = true;
-            try
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
             {
                 Assert.Equal(1, MultiDb.ExecuteCommand("insert into customers ([LastName], [Sex]) values (@Name, @Sex)",
                     new SqlParameter("@Name", "O'Brien"), new SqlParameter("@Sex", true)));
-            }
-            finally
-            {
-                MultiDb.LoggindEnabled = false;
-            }
-            Assert.Contains("set @Name = 'O'Brien'", log.ToString());
-            Assert.Contains("set @Sex = 1", log.ToString());
+            });
+            Assert.Contains("set @Name = 'O'Brien'", log);
+            Assert.Contains("set @Sex = 1", log);
 
             DbTransaction rolledBack = MultiDb.BeginTransaction();
             MultiDb.ExecuteCommand("insert into customers ([LastName]) values ('Temp')", rolledBack);
@@ -203,19 +189,12 @@ namespace LorvoNia.Tests
         public void SqlDbRunsCommandsAndAFailingCommandChangesNothing()
         {
             Assert.Equal("Data Source=127.0.0.1,14331;Initial Catalog=olddb;User ID=sa;Password=sa;Encrypt=false", SqlDb.ConnectionString);
-            StringWriter log = new StringWriter();
-            SqlDb.Log = log;
-            SqlDb.LoggindEnabled = true;
-            try
+            string log = Db.LogOf((writer, on) => { SqlDb.Log = writer; SqlDb.LoggindEnabled = on; }, () =>
             {
                 SqlDb.ExecuteCommand("insert into audio ([CustomerID], [Changed]) values (@Id, @When)",
                     new SqlParameter("@Id", 3), new SqlParameter("@When", new DateTime(2020, 1, 31, 14, 5, 0)));
-            }
-            finally
-            {
-                SqlDb.LoggindEnabled = false;
-            }
-            Assert.Contains("set @When = '2020/01/31 14:05:00'", log.ToString());
+            });
+            Assert.Contains("set @When = '2020/01/31 14:05:00'", log);
             Assert.Equal(3, Convert.ToInt32(SqlDb.ExecuteScalar("select [CustomerID] from audio")));
             Assert.Single(SqlDb.ExecuteDataSet("select * from audio").Tables[0].Rows);
 

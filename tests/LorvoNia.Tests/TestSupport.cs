@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -36,6 +37,22 @@ namespace LorvoNia.Tests
             {
                 MultiDb.ExecuteCommand("delete from " + table);
             }
+        }
+
+        /// <summary>What a helper's command log gets while the action runs.</summary>
+        public static string LogOf(Action<TextWriter, bool> setLog, Action action)
+        {
+            StringWriter log = new StringWriter();
+            setLog(log, true);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                setLog(null, false);
+            }
+            return log.ToString();
         }
 
         public static object Scalar(string sql)
