@@ -41,7 +41,7 @@ public class TdsSession
             while (true)
             {
                 byte type = ReadMessage(out byte status, out byte[] payload);
-                if ((status & 0x18) != 0)
+                if ((status & 0x08) != 0)
                 {
                     // The client's pool reuses this connection: a transaction left open is undone.
                     EndTransaction(false);

@@ -32,6 +32,7 @@ namespace Telerik.WinControls
         {
             using (RadMessageBoxForm form = new RadMessageBoxForm(text, caption, buttons, icon))
             {
+                form.StartPosition = owner == null ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent;
                 return owner == null ? form.ShowDialog() : form.ShowDialog(owner);
             }
         }
@@ -47,7 +48,6 @@ namespace Telerik.WinControls
         {
             Text = caption;
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;
             MaximizeBox = false;
             ShowInTaskbar = false;
