@@ -102,7 +102,9 @@ namespace LorvoNia.Tests
             });
             Assert.Empty(ui.Seen);
             Db.Use(MultiDb.DatabaseType.SQLServer);
-            Assert.Equal(3, Convert.ToInt32(Db.Scalar("select count(*) from pragma_table_info('sessions') where name in ('ExtParamsLeft', 'ExtParamsRight', 'EvokeIndicators')")));
+            // This was the second start: the first added the columns, and this one met no error.
+            Assert.All(new[] { "ExtParamsLeft", "ExtParamsRight", "EvokeIndicators" },
+                column => Assert.NotEqual(DBNull.Value, Db.Scalar("select COL_LENGTH('sessions','" + column + "')")));
         }
 
         [Fact]
