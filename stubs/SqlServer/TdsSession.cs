@@ -313,6 +313,6 @@ public class TdsSession
 
     public static byte[] BVarChar(string text)
     {
-        return Prefix(Encoding.Unicode.GetBytes(text)).Select((b, i) => i == 0 ? (byte)text.Length : b).ToArray();
+        return new[] { (byte)text.Length }.Concat(Encoding.Unicode.GetBytes(text)).ToArray();
     }
 }

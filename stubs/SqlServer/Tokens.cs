@@ -31,7 +31,7 @@ public class TdsReader
         byte type = Byte();
         switch (type)
         {
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E:
+            case 0x26: case 0x68: case 0x6F:
             {
                 Byte();
                 p.TypeInfo = data[typeStart..pos];
@@ -39,27 +39,13 @@ public class TdsReader
                 p.Value = length == 0 ? null : Fixed(type, Bytes(length));
                 break;
             }
-            case 0x6A: case 0x6C:
-            {
-                Byte();
-                Byte();
-                int scale = Byte();
-                p.TypeInfo = data[typeStart..pos];
-                int length = Byte();
-                p.Value = length == 0 ? null : Decimal(Bytes(length), scale);
-                break;
-            }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7:
             {
                 int maxLength = UShort();
-                if (type != 0xA5 && type != 0xAD)
-                {
-                    Bytes(5);
-                }
+                Bytes(5);
                 p.TypeInfo = data[typeStart..pos];
                 byte[] raw = maxLength == 0xFFFF ? Plp() : Short();
-                bool unicode = type == 0xE7 || type == 0xEF;
-                p.Value = raw == null ? null : type == 0xA5 || type == 0xAD ? raw : unicode ? Encoding.Unicode.GetString(raw) : Encoding.Latin1.GetString(raw);
+                p.Value = raw == null ? null : Encoding.Unicode.GetString(raw);
                 break;
             }
             default:
@@ -96,26 +82,15 @@ public class TdsReader
         switch (type)
         {
             case 0x68: return b[0] != 0;
-            case 0x6D: return b.Length == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b);
             case 0x6F:
                 if (b.Length == 4)
                 {
                     return new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));
                 }
                 return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) / 0.3));
-            case 0x6E:
-                long money = b.Length == 4 ? BitConverter.ToInt32(b) : ((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4);
-                return money / 10000m;
             default:
                 return b.Length switch { 1 => b[0], 2 => BitConverter.ToInt16(b), 4 => BitConverter.ToInt32(b), _ => (object)BitConverter.ToInt64(b) };
         }
-    }
-
-    static decimal Decimal(byte[] b, int scale)
-    {
-        var magnitude = new System.Numerics.BigInteger(b[1..], isUnsigned: true);
-        decimal value = (decimal)magnitude / (decimal)Math.Pow(10, scale);
-        return b[0] == 1 ? value : -value;
     }
 }
 

@@ -186,7 +186,6 @@ namespace Telerik.WinControls.UI
         private readonly GridViewColumnCollection columns;
         private readonly GridViewRowCollection rows = new GridViewRowCollection();
         private bool allowEditRow = true;
-        private bool allowAddNewRow = true;
         private bool allowDeleteRow = true;
         private bool allowColumnReorder = true;
         private bool allowRowResize = true;
@@ -218,11 +217,10 @@ namespace Telerik.WinControls.UI
             set { allowEditRow = value; Refresh(); }
         }
 
-        public bool AllowAddNewRow
-        {
-            get { return allowAddNewRow; }
-            set { allowAddNewRow = value; Refresh(); }
-        }
+        /// <summary>
+        /// Rows come only from the data source, so the view never offers a new row.
+        /// </summary>
+        public bool AllowAddNewRow { get; set; }
 
         public bool AllowDeleteRow
         {

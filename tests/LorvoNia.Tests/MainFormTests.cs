@@ -104,7 +104,7 @@ namespace LorvoNia.Tests
             Db.Use(MultiDb.DatabaseType.SQLServer);
             // This was the second start: the first added the columns, and this one met no error.
             Assert.All(new[] { "ExtParamsLeft", "ExtParamsRight", "EvokeIndicators" },
-                column => Assert.NotEqual(DBNull.Value, Db.Scalar("select COL_LENGTH('sessions','" + column + "')")));
+                column => Assert.NotEqual(DBNull.Value, MultiDb.ExecuteScalar("select COL_LENGTH('sessions','" + column + "')")));
         }
 
         [Fact]
@@ -171,7 +171,7 @@ namespace LorvoNia.Tests
             Assert.Equal("Information", info.Caption);
             Assert.Equal("No customers for transfer selected!", info.Text);
             Db.Use(MultiDb.DatabaseType.DBIsam);
-            Assert.Equal(1, Convert.ToInt32(Db.Scalar("select count(*) from Customers")));
+            Assert.Equal(1, Convert.ToInt32(MultiDb.ExecuteScalar("select count(*) from Customers")));
         }
 
         [Fact]

@@ -54,11 +54,6 @@ namespace LorvoNia.Tests
             }
             return log.ToString();
         }
-
-        public static object Scalar(string sql)
-        {
-            return MultiDb.ExecuteScalar(sql);
-        }
     }
 
     /// <summary>One message box as the user saw it, and the button the user pressed.</summary>
