@@ -8,6 +8,8 @@ export MONO_IOMAP=all
 port=14331
 out=tests/LorvoNia.Tests/bin/Debug/net48
 dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q
+# PatchDataBase's test rewrites the test configuration, so the build copies it afresh
+rm -f "$out"/LorvoNia.Tests.dll.config
 dotnet build tests/LorvoNia.Tests/LorvoNia.Tests.csproj -nologo -v q
 rm -f "$out"/olddb.sqlite* "$out"/newdb.sqlite
 sqlite3 "$out/newdb.sqlite" < stubs/DBISAM/schema.sql

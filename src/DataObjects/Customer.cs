@@ -1142,7 +1142,7 @@ namespace LorvoNia.DataObjects {
       // listed if either device appears on either side.
       if (leftOk && rightOk) {
         string sqlQuery = string.Format(@"SELECT 
-                                                 CustomerID, 
+                                                 Customers.CustomerID, 
                                                  LastName as Nachname, 
                                                  FirstName as Vorname 
                                                  FROM Customers
@@ -1150,7 +1150,7 @@ namespace LorvoNia.DataObjects {
                                                  WHERE Sessions.SerialnumberLeft in ({0}, {1})
                                                  OR Sessions.SerialnumberRight in ({0}, {1})
                                                  GROUP BY 
-                                                 CustomerID,
+                                                 Customers.CustomerID,
                                                  LastName,
                                                  FirstName
                                                  ORDER BY
@@ -1159,7 +1159,7 @@ namespace LorvoNia.DataObjects {
       }
       else if (leftOk) {
         string sqlQuery = string.Format(@"SELECT 
-                                             CustomerID, 
+                                             Customers.CustomerID, 
                                              LastName as Nachname, 
                                              FirstName as Vorname 
                                              FROM Customers
@@ -1167,7 +1167,7 @@ namespace LorvoNia.DataObjects {
                                              WHERE Sessions.SerialnumberLeft in ({0})
                                              OR Sessions.SerialnumberRight in ({0})
                                              GROUP BY 
-                                             CustomerID,
+                                             Customers.CustomerID,
                                              LastName,
                                              FirstName                                             
                                              ORDER BY
@@ -1176,7 +1176,7 @@ namespace LorvoNia.DataObjects {
       }
       else {
         string sqlQuery = string.Format(@"SELECT 
-                                             CustomerID, 
+                                             Customers.CustomerID, 
                                              LastName as Nachname, 
                                              FirstName as Vorname 
                                              FROM Customers
@@ -1184,7 +1184,7 @@ namespace LorvoNia.DataObjects {
                                              WHERE Sessions.SerialnumberLeft in ({0})
                                              OR Sessions.SerialnumberRight in ({0})
                                              GROUP BY 
-                                             CustomerID,
+                                             Customers.CustomerID,
                                              LastName,
                                              FirstName
                                              ORDER BY

@@ -1026,7 +1026,7 @@ namespace LorvoNia.DataObjects
             if (leftNumHasValue && rightNumHasValue)
             {
                 pSQL = @"SELECT 
-                                                 CustomerID, 
+                                                 Customers.CustomerID, 
                                                  LastName as Nachname, 
                                                  FirstName as Vorname 
                                                  FROM Customers
@@ -1034,7 +1034,7 @@ namespace LorvoNia.DataObjects
                                                  WHERE Sessions.SerialnumberLeft in (?, ?)
                                                  OR Sessions.SerialnumberRight in (?, ?)
                                                  GROUP BY 
-                                                 CustomerID,
+                                                 Customers.CustomerID,
                                                  LastName,
                                                  FirstName
                                                  ORDER BY
@@ -1051,7 +1051,7 @@ namespace LorvoNia.DataObjects
             else if (leftNumHasValue)
             {
                 pSQL = @"SELECT 
-                                             CustomerID, 
+                                             Customers.CustomerID, 
                                              LastName as Nachname, 
                                              FirstName as Vorname 
                                              FROM Customers
@@ -1059,7 +1059,7 @@ namespace LorvoNia.DataObjects
                                              WHERE Sessions.SerialnumberLeft in (?)
                                              OR Sessions.SerialnumberRight in (?)
                                              GROUP BY 
-                                             CustomerID,
+                                             Customers.CustomerID,
                                              LastName,
                                              FirstName                                             
                                              ORDER BY
@@ -1076,7 +1076,7 @@ namespace LorvoNia.DataObjects
                 // This branch is reached when only the right serial has a value, and also when
                 // neither has one. In that case the empty right value is bound to both markers.
                 pSQL = @"SELECT 
-                                             CustomerID, 
+                                             Customers.CustomerID, 
                                              LastName as Nachname, 
                                              FirstName as Vorname 
                                              FROM Customers
@@ -1084,7 +1084,7 @@ namespace LorvoNia.DataObjects
                                              WHERE Sessions.SerialnumberLeft in (?)
                                              OR Sessions.SerialnumberRight in (?)
                                              GROUP BY 
-                                             CustomerID,
+                                             Customers.CustomerID,
                                              LastName,
                                              FirstName
                                              ORDER BY

@@ -136,16 +136,21 @@ namespace LorvoNia.Tests
         }
 
         [Fact]
-        public void SerialNumberSearchRaisesTheEnginesAmbiguousColumnError()
+        public void PersonsAreFoundOnceEachBySerialNumberOnEitherSide()
         {
-            Customer c = new Customer { LastName = "Serial" };
-            Customer.Save(c);
-            Session.Save(new Session { CustomerID = c.CustomerID, SerialnumberLeft = "SN-1" });
-            // The given SQL names CustomerID without a table in a join of two tables that both have it.
-            OdbcException customerSearch = Assert.Throws<OdbcException>(() => Customer.GetAllDataTable("SN-1", ""));
-            Assert.Contains("ambiguous column name: CustomerID", customerSearch.Message);
-            OdbcException personSearch = Assert.Throws<OdbcException>(() => PersonsObject.GetAllDataTable("SN-1", "SN-2"));
-            Assert.Contains("ambiguous column name: CustomerID", personSearch.Message);
+            PersonsObject zander = new PersonsObject { Lastname = "Zander", Firstname = "Zoe" };
+            PersonsObject.Save(zander);
+            PersonsObject adler = new PersonsObject { Lastname = "Adler", Firstname = "Anton" };
+            PersonsObject.Save(adler);
+            Session.Save(new Session { CustomerID = zander.CustomerID, SerialnumberLeft = "SN-X" });
+            Session.Save(new Session { CustomerID = zander.CustomerID, SerialnumberLeft = "SN-X" });
+            Session.Save(new Session { CustomerID = adler.CustomerID, SerialnumberRight = "SN-X" });
+
+            DataTable found = PersonsObject.GetAllDataTable("SN-X", "SN-Y");
+            Assert.Equal(new[] { "CustomerID", "Nachname", "Vorname" }, found.Columns.Cast<DataColumn>().Select(col => col.ColumnName));
+            Assert.Equal(new[] { "Adler|Anton", "Zander|Zoe" }, found.Rows.Cast<DataRow>().Select(r => r["Nachname"] + "|" + r["Vorname"]));
+            Assert.Equal(zander.CustomerID, Convert.ToInt32(found.Rows[1]["CustomerID"]));
+            Assert.Empty(PersonsObject.GetAllDataTable("", "SN-NONE").Rows);
         }
 
         [Fact]

@@ -66,6 +66,24 @@ namespace LorvoNia.Tests
         }
 
         [Fact]
+        public void CustomersAreFoundOnceEachBySerialNumberOnEitherSide()
+        {
+            Customer zander = new Customer { LastName = "Zander", FirstName = "Zoe" };
+            Customer.Save(zander);
+            Customer adler = new Customer { LastName = "Adler", FirstName = "Anton" };
+            Customer.Save(adler);
+            Session.Save(new Session { CustomerID = zander.CustomerID, SerialnumberLeft = "SN-X" });
+            Session.Save(new Session { CustomerID = zander.CustomerID, SerialnumberLeft = "SN-X" });
+            Session.Save(new Session { CustomerID = adler.CustomerID, SerialnumberRight = "SN-X" });
+
+            DataTable found = Customer.GetAllDataTable("SN-X", "");
+            Assert.Equal(new[] { "CustomerID", "Nachname", "Vorname" }, found.Columns.Cast<DataColumn>().Select(col => col.ColumnName));
+            Assert.Equal(new[] { "Adler|Anton", "Zander|Zoe" }, found.Rows.Cast<DataRow>().Select(r => r["Nachname"] + "|" + r["Vorname"]));
+            Assert.Equal(zander.CustomerID, found.Rows[1]["CustomerID"]);
+            Assert.Empty(Customer.GetAllDataTable("SN-NONE", "").Rows);
+        }
+
+        [Fact]
         public void SessionIsSavedAndFoundByCustomerWithPanRecordsOnly()
         {
             string extParams = new string('e', 4500);
