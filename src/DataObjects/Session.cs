@@ -1089,14 +1089,13 @@ namespace LorvoNia.DataObjects
                 // that takes no transaction argument.
                 if (savedOb == null)
                 {
-                    // AcousticianID is not in this column list, so the ODBC insert never writes
-                    // it. There are 24 columns here, which must match the 24 placeholders on line
-                    // 1017 and the 24 parameters added below, in the same order.
-                    stmt = "insert into Sessions (CustomerID,SessionName,[Date],DeviceNameLeft,DeviceNameRight,DeviceDataLeft,DeviceDataRight,Notes,ProductLeft,ProductRight,SerialnumberLeft,SerialnumberRight,IsPanRecord,LeftFeModeP1,RightFeModeP1,LeftFeModeP2,RightFeModeP2,LeftFeModeP3,RightFeModeP3,LeftFeModeP4,RightFeModeP4,ExtParamsLeft,ExtParamsRight,EvokeIndicators,";
+                    // The columns here must match the placeholders below and the parameters
+                    // added after them, in the same order.
+                    stmt = "insert into Sessions (CustomerID,AcousticianID,SessionName,[Date],DeviceNameLeft,DeviceNameRight,DeviceDataLeft,DeviceDataRight,Notes,ProductLeft,ProductRight,SerialnumberLeft,SerialnumberRight,IsPanRecord,LeftFeModeP1,RightFeModeP1,LeftFeModeP2,RightFeModeP2,LeftFeModeP3,RightFeModeP3,LeftFeModeP4,RightFeModeP4,ExtParamsLeft,ExtParamsRight,EvokeIndicators,";
                     stmt = stmt.TrimEnd(new char[] { ',', ' ' });
                     // ODBC placeholders are positional. The parameter names are all "?", so only
                     // the order of parameters.Add ties each value to its column.
-                    stmt += ") values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,";
+                    stmt += ") values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,";
                     stmt = stmt.TrimEnd(new char[] { ',', ' ' });
                     stmt += ") ";
                     try
@@ -1105,6 +1104,7 @@ namespace LorvoNia.DataObjects
                         // strings stay empty strings, and null nullables are passed as they are.
                         List<System.Data.Common.DbParameter> parameters = new List<System.Data.Common.DbParameter>();
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.CustomerID));
+                        parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", (ob.AcousticianID == null) ? System.DBNull.Value : (object)ob.AcousticianID));
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.SessionName));
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.Date));
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.DeviceNameLeft));
@@ -1141,14 +1141,17 @@ namespace LorvoNia.DataObjects
                 }
                 else
                 {
-                    // AcousticianID has no comparison in this branch, so the ODBC update never
-                    // changes it.
                     List<System.Data.Common.DbParameter> parameters = new List<System.Data.Common.DbParameter>();
                     stmt = "update Sessions set ";
                     if (savedOb.CustomerID != ob.CustomerID)
                     {
                         stmt += "CustomerID = ?, ";
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.CustomerID));
+                    }
+                    if (savedOb.AcousticianID != ob.AcousticianID)
+                    {
+                        stmt += "AcousticianID = ?, ";
+                        parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", (ob.AcousticianID == null) ? System.DBNull.Value : (object)ob.AcousticianID));
                     }
                     if (savedOb.SessionName != ob.SessionName)
                     {

@@ -58,7 +58,7 @@ namespace LorvoNia.Tests
         }
 
         [Fact]
-        public void SessionsAreSavedWithoutAcousticianAndFoundByCustomerAsPanRecords()
+        public void SessionsAreSavedWithTheirAcousticianAndFoundByCustomerAsPanRecords()
         {
             Session pan = new Session { CustomerID = 3, SessionName = "Fit", AcousticianID = 9, Date = new DateTime(2022, 2, 3, 4, 5, 6), ExtParamsRight = "p=1", SerialnumberLeft = "SN-L" };
             Session.Save(pan);
@@ -66,7 +66,7 @@ namespace LorvoNia.Tests
             Session.Save(new Session { CustomerID = 4, SessionName = "Other" });
 
             Session loaded = Session.GetByID(pan.SessionID);
-            Assert.Null(loaded.AcousticianID);
+            Assert.Equal(9, loaded.AcousticianID);
             Assert.Equal(new DateTime(2022, 2, 3, 4, 5, 6), loaded.Date);
             Assert.Equal("p=1", loaded.ExtParamsRight);
             Assert.Equal(-1, loaded.LeftFeModeP1);
@@ -74,9 +74,11 @@ namespace LorvoNia.Tests
 
             loaded.Notes = "checked";
             loaded.LeftFeModeP2 = null;
+            loaded.AcousticianID = 4;
             loaded.Save();
             pan.Refresh(true);
             Assert.Equal("checked", pan.Notes);
+            Assert.Equal(4, pan.AcousticianID);
             Assert.Null(pan.LeftFeModeP2);
 
             pan.Delete();
