@@ -391,8 +391,17 @@ namespace LorvoNia.Helpers
         /// <returns>True se pode conectar</returns>
         public static bool CanConnect(int timeOut)
         {
-            // This always returns false, whatever timeout is given.
             bool Result = false;
+            try
+            {
+                using (OdbcConnection conn = new OdbcConnection(ConnectionString))
+                {
+                    conn.ConnectionTimeout = timeOut;
+                    conn.Open();
+                    Result = true;
+                }
+            }
+            catch { }
 
             return Result;
         }

@@ -179,6 +179,22 @@ namespace LorvoNia.Tests
         }
 
         [Fact]
+        public void CanConnectTellsWhetherTheDatabaseOpens()
+        {
+            Assert.True(MyDBISAMDb.CanConnect());
+            string saved = MyDBISAMDb.ConnectionString;
+            MyDBISAMDb.ConnectionString = "Driver=NoSuchDriver;Database=newdb.sqlite";
+            try
+            {
+                Assert.False(MyDBISAMDb.CanConnect(2));
+            }
+            finally
+            {
+                MyDBISAMDb.ConnectionString = saved;
+            }
+        }
+
+        [Fact]
         public void PatchDataBaseAddsTheMissingColumnsOnceAndMarksTheConfiguration()
         {
             string file = Path.GetFullPath("patch.sqlite");
