@@ -299,16 +299,20 @@ namespace LorvoNia
                         Customer.Save(c);
 
                         //Copy audio
-                        foreach (Audio a in cd.audios)
+                        foreach (Audio audio in cd.audios)
 	                    {
+                            Audio a = new Audio();
+                            Audio.CopyDataValues(audio, a);
                             a.ID = 0;
                             a.CustomerID = c.CustomerID;
                             Audio.Save(a);
 	                    }
 
                         //Copy session
-                        foreach (Session s in cd.sessions)
+                        foreach (Session session in cd.sessions)
                         {
+                            Session s = new Session();
+                            Session.CopyDataValues(session, s);
                             s.SessionID = 0;
                             s.AcousticianID = null;
                             s.CustomerID = c.CustomerID;

@@ -175,6 +175,32 @@ namespace LorvoNia.Tests
         }
 
         [Fact]
+        public void ASecondTransferInTheSameWindowCopiesOnlyTheSecondCustomersRecords()
+        {
+            new Ui("Yes", "Yes").Run(() =>
+            {
+                using (MainForm form = new MainForm())
+                {
+                    form.Show();
+                    RadGridView old = Grid(form, "gvSQLServer");
+                    old.MasterTemplate.Rows[0].Cells["Import"].Value = true;
+                    Click(form, "btnTransfer");
+                    old.MasterTemplate.Rows[1].Cells["Import"].Value = true;
+                    Click(form, "btnTransfer");
+                }
+            });
+
+            Db.Use(MultiDb.DatabaseType.DBIsam);
+            var customers = Customer.GetAll();
+            Assert.Equal(bob, customers.Single(c => c.FirstName == "Anna").CustomerID);
+            int newBob = customers.Single(c => c.FirstName == "Bob").CustomerID;
+            Assert.Equal(new[] { "LL500=30" }, Audio.GetAll().Where(a => a.CustomerID == newBob).Select(a => a.DataLeft));
+            Assert.Equal(new[] { "B1" }, Session.GetAll().Where(s => s.CustomerID == newBob).Select(s => s.SessionName));
+            Assert.Equal(2, Audio.GetAll().Count);
+            Assert.Equal(3, Session.GetAll().Count);
+        }
+
+        [Fact]
         public void TransferCopiesTheTickedCustomersWithTheirRecords()
         {
             Ui ui = new Ui("No", "Yes");

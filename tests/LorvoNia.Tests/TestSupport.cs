@@ -15,7 +15,8 @@ namespace LorvoNia.Tests
 {
     /// <summary>
     /// Empties both databases (test.sh starts the SQL Server stand-in and creates the DBISAM one)
-    /// and selects one of them, as the program does with MultiDb.Init.
+    /// and selects one of them, as the program does with MultiDb.Init. Both stand-ins keep their
+    /// tables in SQLite, whose sqlite_sequence is emptied too, so each test's keys start at 1.
     /// </summary>
     public static class Db
     {
@@ -28,12 +29,12 @@ namespace LorvoNia.Tests
         public static void Clear()
         {
             Use(MultiDb.DatabaseType.SQLServer);
-            foreach (string table in new[] { "customers", "sessions", "audio", "acoustician" })
+            foreach (string table in new[] { "customers", "sessions", "audio", "acoustician", "sqlite_sequence" })
             {
                 MultiDb.ExecuteCommand("delete from " + table);
             }
             Use(MultiDb.DatabaseType.DBIsam);
-            foreach (string table in new[] { "Customers", "Sessions", "Audio", "Acoustician" })
+            foreach (string table in new[] { "Customers", "Sessions", "Audio", "Acoustician", "sqlite_sequence" })
             {
                 MultiDb.ExecuteCommand("delete from " + table);
             }
