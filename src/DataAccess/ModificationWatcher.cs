@@ -115,7 +115,8 @@ namespace LorvoNia.DataAccess
             }
             catch (Exception outerEx)
             {
-
+                // Without a snapshot the changes were not accepted, so the caller must know.
+                throw;
             }
         }
 

@@ -55,9 +55,10 @@ namespace LorvoNia.Helpers
                 Encoding utf8 = Encoding.UTF8;
                 return utf8.GetString(stream.ToArray());
             }
-            catch (Exception exception)
+            catch (Exception)
             {
-                return exception.Message;
+                // Text that can't be decrypted gives no text, never the error message in its place.
+                return null;
             }
         }
     }

@@ -56,10 +56,17 @@ namespace LorvoNia.Helpers
                     }
                     if (!isLoaded)
                     {
-                        Assembly assembly2 = Assembly.LoadFrom(Application.StartupPath + @"\" + assemblyName + ".dll");
-                        if (assembly2 != null)
+                        try
                         {
-                            list2.Add(assembly2);
+                            Assembly assembly2 = Assembly.LoadFrom(Application.StartupPath + @"\" + assemblyName + ".dll");
+                            if (assembly2 != null)
+                            {
+                                list2.Add(assembly2);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            // A native DLL is no assembly; the others are still listed.
                         }
                     }
                 }

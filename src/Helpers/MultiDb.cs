@@ -154,31 +154,30 @@ namespace LorvoNia.Helpers
         }
 
         /// <summary>
-        /// Commits first and then closes the connection the transaction was opened on; the null
-        /// check covers a transaction whose connection is already gone.
+        /// Commits first and then closes the connection the transaction was opened on; the
+        /// connection is taken before the commit, after which the transaction no longer holds it.
         /// </summary>
         public static void CommitTransaction(DbTransaction trans)
         {
+            DbConnection connection = trans.Connection;
             trans.Commit();
-            if (trans.Connection != null)
+            if (connection != null)
             {
-                trans.Connection.Close();
+                connection.Close();
             }
         }
 
         /// <summary>
-        /// Rolls back and closes the connection only when the database type is SQLServer; for any
-        /// other type this call does nothing.
+        /// Rolls back and closes the connection the transaction was opened on, for either database
+        /// type.
         /// </summary>
         public static void RollbackTransaction(DbTransaction trans)
         {
-            if (GlobalInfo.DatabaseType == DatabaseType.SQLServer)
+            DbConnection connection = trans.Connection;
+            trans.Rollback();
+            if (connection != null)
             {
-                trans.Rollback();
-                if (trans.Connection != null)
-                {
-                    trans.Connection.Close();
-                }
+                connection.Close();
             }
         }
 
@@ -264,12 +263,22 @@ namespace LorvoNia.Helpers
             }
             else if (GlobalInfo.DatabaseType == DatabaseType.DBIsam)
             {
-                // On DBIsam the command runs without a transaction, and the transaction argument
-                // is not used.
-                DbConnection connection = new OdbcConnection(ConnectionString);
-                command.Connection = connection;
-                connection.Open();
-                result = command.ExecuteNonQuery();
+                // As on SQL Server, a caller transaction lends its connection and is left open.
+                if (transaction == null)
+                {
+                    using (DbConnection connection = new OdbcConnection(ConnectionString))
+                    {
+                        command.Connection = connection;
+                        connection.Open();
+                        result = command.ExecuteNonQuery();
+                    }
+                }
+                else
+                {
+                    command.Connection = transaction.Connection;
+                    command.Transaction = transaction;
+                    result = command.ExecuteNonQuery();
+                }
             }
 
             return result;
@@ -328,6 +337,12 @@ namespace LorvoNia.Helpers
             }
             else if (GlobalInfo.DatabaseType == DatabaseType.DBIsam)
             {
+                if (transaction != null)
+                {
+                    command.Connection = transaction.Connection;
+                    command.Transaction = transaction;
+                    return command.ExecuteReader();
+                }
                 var connection = new OdbcConnection(ConnectionString);
                 command.Connection = connection;
                 connection.Open();
@@ -401,12 +416,26 @@ namespace LorvoNia.Helpers
             }
             else if (GlobalInfo.DatabaseType == DatabaseType.DBIsam)
             {
-                OdbcConnection connection = new OdbcConnection(ConnectionString);
-                command.Connection = connection;
-                connection.Open();
-                using (DbDataAdapter da = new OdbcDataAdapter((OdbcCommand)command))
+                if (transaction == null)
                 {
-                    da.Fill(dataSet);
+                    using (OdbcConnection connection = new OdbcConnection(ConnectionString))
+                    {
+                        command.Connection = connection;
+                        connection.Open();
+                        using (DbDataAdapter da = new OdbcDataAdapter((OdbcCommand)command))
+                        {
+                            da.Fill(dataSet);
+                        }
+                    }
+                }
+                else
+                {
+                    command.Connection = transaction.Connection;
+                    command.Transaction = transaction;
+                    using (DbDataAdapter da = new OdbcDataAdapter((OdbcCommand)command))
+                    {
+                        da.Fill(dataSet);
+                    }
                 }
             }
             return dataSet;
@@ -465,10 +494,21 @@ namespace LorvoNia.Helpers
             }
             else if (GlobalInfo.DatabaseType == DatabaseType.DBIsam)
             {
-                DbConnection connection = new OdbcConnection(ConnectionString);
-                command.Connection = connection;
-                connection.Open();
-                result = command.ExecuteScalar();
+                if (transaction == null)
+                {
+                    using (DbConnection connection = new OdbcConnection(ConnectionString))
+                    {
+                        command.Connection = connection;
+                        connection.Open();
+                        result = command.ExecuteScalar();
+                    }
+                }
+                else
+                {
+                    command.Connection = transaction.Connection;
+                    command.Transaction = transaction;
+                    result = command.ExecuteScalar();
+                }
             }
             return result;
         }
@@ -585,10 +625,9 @@ namespace LorvoNia.Helpers
                                 case SqlDbType.Time:
                                 case SqlDbType.DateTime2:
                                 case SqlDbType.DateTimeOffset:
-                                    // The en-US number format keeps the date separators as
-                                    // written, so a value logs as '2020/01/31 14:05:00' whatever
-                                    // the machine culture is.
-                                    result = string.Format(CultureInfo.GetCultureInfo("en-US").NumberFormat,
+                                    // The en-US culture supplies the "/" date separator, so a value
+                                    // logs as '2020/01/31 14:05:00' whatever the machine culture is.
+                                    result = string.Format(CultureInfo.GetCultureInfo("en-US"),
                                         "'{0:yyyy/MM/dd HH:mm:ss}'", sqlParam.Value);
                                     break;
                                 case SqlDbType.Binary:
@@ -659,7 +698,7 @@ namespace LorvoNia.Helpers
                                 case DbType.Time:
                                 case DbType.DateTime2:
                                 case DbType.DateTimeOffset:
-                                    result = string.Format(CultureInfo.GetCultureInfo("en-US").NumberFormat,
+                                    result = string.Format(CultureInfo.GetCultureInfo("en-US"),
                                         "'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
                                     break;
                                 case DbType.Binary:

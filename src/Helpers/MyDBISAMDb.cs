@@ -95,6 +95,19 @@ namespace LorvoNia.Helpers
         }
 
         /// <summary>
+        /// Executa um commando na transacao dada; a conexao dela continua aberta.
+        /// </summary>
+        public static int ExecuteCommand(string commandText, OdbcTransaction transaction, params OdbcParameter[] parameters)
+        {
+            OdbcCommand command = new OdbcCommand(commandText, transaction.Connection, transaction);
+
+            AssignParameters(command, parameters);
+            LogCommand(command);
+
+            return command.ExecuteNonQuery();
+        }
+
+        /// <summary>
         /// Executa uma consulta.
         /// </summary>
         public static OdbcDataReader ExecuteReader(string commandText, params OdbcParameter[] parameters)
@@ -197,6 +210,20 @@ namespace LorvoNia.Helpers
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Retorna a primeira coluna da primeira linha, lida na transacao dada.
+        /// </summary>
+        public static object ExecuteScalar(string commandText, OdbcTransaction transaction, params OdbcParameter[] parameters)
+        {
+            using (OdbcCommand command = new OdbcCommand(commandText, transaction.Connection, transaction))
+            {
+                AssignParameters(command, parameters);
+                LogCommand(command);
+
+                return command.ExecuteScalar();
+            }
         }
 
         /// <summary>
@@ -353,9 +380,9 @@ namespace LorvoNia.Helpers
                         case DbType.DateTime2:
                         case DbType.DateTimeOffset:
                             // The value is written as a date such as '2020/01/31 14:05:00'. The
-                            // slash is the culture's date separator, so this is only exact because
-                            // the en-US separator is "/". The time zone offset is not written.
-                            val = string.Format(CultureInfo.GetCultureInfo("en-US").NumberFormat, "'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
+                            // slash is the date separator of the en-US culture passed here. The
+                            // time zone offset is not written.
+                            val = string.Format(CultureInfo.GetCultureInfo("en-US"), "'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
                             break;
 
                         case DbType.AnsiString:
@@ -411,7 +438,8 @@ namespace LorvoNia.Helpers
         /// <summary>
         /// Tries every schema change one at a time. Each statement has its own empty catch, so a
         /// failure, for example a column that already exists, is skipped and does not stop the
-        /// changes after it. Running this again is therefore harmless.
+        /// changes after it. Running this again is therefore harmless. The database is marked as
+        /// patched only when every added column can be read afterwards.
         /// </summary>
         public static void PatchDataBase()
         {
@@ -485,14 +513,20 @@ namespace LorvoNia.Helpers
                     try { MyDBISAMDb.ExecuteCommand(SQLAddCustomerNumber); }
                     catch { }
 
+                    // An unreachable database or a column still missing throws here, and the mark
+                    // below is skipped.
+                    MyDBISAMDb.ExecuteScalar("select DataLeftAC3, DataRightAC3 from Audio where 1 = 0");
+                    MyDBISAMDb.ExecuteScalar("select Notes, ProductLeft, ProductRight, SerialnumberLeft, SerialnumberRight, IsPanRecord, LeftFeModeP1, RightFeModeP1, LeftFeModeP2, RightFeModeP2, LeftFeModeP3, RightFeModeP3, LeftFeModeP4, RightFeModeP4 from Sessions where 1 = 0");
+                    MyDBISAMDb.ExecuteScalar("select Email, HealthInsuranceCompany, CustomerNumber from Customers where 1 = 0");
+
                     // Confirma a alteracao na base para que o processo principal possa fazer a migracao.
                     Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                     // The old key is removed before the new one is added, because Add throws when
                     // the key is already there.
                     config.AppSettings.Settings.Remove("DBPatched");
                     config.AppSettings.Settings.Add("DBPatched", "true");
-                    // DBPatched is set to "true" even when some of the ALTER statements failed,
-                    // since their errors were all swallowed above.
+                    // DBPatched is set to "true" even when an ALTER statement failed because its
+                    // column was already there.
                     config.Save(ConfigurationSaveMode.Modified);
 
                     // Confirma a alteracao na configuracao da applicacao.

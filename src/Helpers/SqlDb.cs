@@ -118,10 +118,12 @@ namespace LorvoNia.Helpers
 		public static void CommitTransaction(SqlTransaction trans)
 		{
 			// Commit must run before the connection is closed, because closing a connection with a
-			// pending transaction rolls that transaction back.
+			// pending transaction rolls that transaction back. The connection is taken first, as
+			// the transaction no longer holds it after the commit.
+			SqlConnection connection = trans.Connection;
 			trans.Commit();
-			if (trans.Connection != null)
-				trans.Connection.Close();
+			if (connection != null)
+				connection.Close();
 		}
 		
 		/// <summary>
@@ -129,9 +131,10 @@ namespace LorvoNia.Helpers
 		/// </summary>
 		public static void RollbackTransaction(SqlTransaction trans)
 		{
+			SqlConnection connection = trans.Connection;
 			trans.Rollback();
-			if (trans.Connection != null)
-				trans.Connection.Close();
+			if (connection != null)
+				connection.Close();
 		}
 		
 		/// <summary>
@@ -465,8 +468,8 @@ namespace LorvoNia.Helpers
           string val2 = "null";
           try
           {
-              // en-US keeps '.' as the decimal point, so 1234.5 is logged as 1234.5 whatever the
-              // UI culture is.
+              // en-US keeps '.' as the decimal point and '/' as the date separator, so 1234.5 is
+              // logged as 1234.5 whatever the UI culture is.
               CultureInfo invariantCulture = CultureInfo.GetCultureInfo("en-US");
               
               if (p.Value != null && !DBNull.Value.Equals(p.Value) && p.Direction != ParameterDirection.Output && p.Direction != ParameterDirection.ReturnValue)
@@ -510,7 +513,7 @@ namespace LorvoNia.Helpers
 					  case SqlDbType.DateTimeOffset:
 					  	// Fractional seconds, and the offset of DateTimeOffset values, are not
 					  	// written.
-					  	val2 = string.Format(invariantCulture.NumberFormat,"'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
+					  	val2 = string.Format(invariantCulture,"'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
                           break;
                       case SqlDbType.Char:
                       case SqlDbType.NChar:

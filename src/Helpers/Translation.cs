@@ -209,8 +209,15 @@ namespace LorvoNia.Helpers
 				doc.XmlResolver = null;
 				
 				// Load errors are not caught here; from the static constructor they make every
-				// later use of Translation fail.
-				doc.Load(messageStream);
+				// later use of Translation fail. The stream is closed either way.
+				try
+				{
+					doc.Load(messageStream);
+				}
+				finally
+				{
+					messageStream.Close();
+				}
 				// Every child of the root must be an element (a comment node fails the cast). An
 				// entry without a Pattern gets an empty pattern, which matches every message.
 				XmlElement root = doc.DocumentElement;

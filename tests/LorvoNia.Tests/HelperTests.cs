@@ -142,6 +142,7 @@ namespace LorvoNia.Tests
             string encrypted = Encryption.EncryptText(secret);
             Assert.NotEqual(secret, encrypted);
             Assert.Equal(secret, Encryption.DecryptText(encrypted));
+            Assert.Null(Encryption.DecryptText("not encrypted"));
             Db.Use(MultiDb.DatabaseType.SQLServer);
             Assert.EndsWith("Password=" + Encryption.DecryptText("ZaJPMp0UycOoSqGUhl9Ejcum429jnce9"), MultiDb.ConnectionString);
             Assert.Equal(SqlDb.ConnectionString, MultiDb.ConnectionString);

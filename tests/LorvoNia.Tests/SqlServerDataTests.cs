@@ -178,6 +178,7 @@ namespace LorvoNia.Tests
             Assert.Contains("set @Sex = 1", log);
 
             DbTransaction rolledBack = MultiDb.BeginTransaction();
+            DbConnection rolledBackConnection = rolledBack.Connection;
             MultiDb.ExecuteCommand("insert into customers ([LastName]) values ('Temp')", rolledBack);
             Assert.Equal(2, Convert.ToInt32(MultiDb.ExecuteScalar("select count(*) from customers", rolledBack)));
             using (DbDataReader reader = MultiDb.ExecuteReader("select [LastName] from customers order by [CustomerID]", rolledBack))
@@ -186,13 +187,16 @@ namespace LorvoNia.Tests
                 Assert.Equal("Temp", reader.GetString(0));
             }
             MultiDb.RollbackTransaction(rolledBack);
+            Assert.Equal(ConnectionState.Closed, rolledBackConnection.State);
             Assert.Equal(1, Convert.ToInt32(MultiDb.ExecuteScalar("select count(*) from customers")));
 
             DbTransaction committed = MultiDb.BeginTransaction();
+            DbConnection committedConnection = committed.Connection;
             MultiDb.ExecuteCommand("update customers set [City] = @City", committed, new SqlParameter("@City", "Köln"));
             DataSet inside = MultiDb.ExecuteDataSet("select * from customers", committed);
             Assert.Equal("Köln", inside.Tables[0].Rows[0]["City"]);
             MultiDb.CommitTransaction(committed);
+            Assert.Equal(ConnectionState.Closed, committedConnection.State);
 
             using (DbDataReader reader = MultiDb.ExecuteReader("select * from customers where [City] = @City", new SqlParameter("@City", "Köln")))
             {
@@ -221,7 +225,13 @@ namespace LorvoNia.Tests
             Assert.Contains("no such table: nowhere", error.Message);
             Assert.Equal(1, Convert.ToInt32(SqlDb.ExecuteScalar("select count(*) from audio")));
 
+            SqlTransaction rolledBack = SqlDb.BeginTransaction();
+            SqlConnection connection = rolledBack.Connection;
+            SqlDb.RollbackTransaction(rolledBack);
+            Assert.Equal(ConnectionState.Closed, connection.State);
+
             SqlTransaction transaction = SqlDb.BeginTransaction();
+            connection = transaction.Connection;
             SqlDb.ExecuteCommand("delete audio where [CustomerID] = @Id", transaction, new SqlParameter("@Id", 3));
             using (SqlDataReader reader = SqlDb.ExecuteReader("select count(*) as n from audio", transaction))
             {
@@ -229,6 +239,7 @@ namespace LorvoNia.Tests
                 Assert.Equal(0, SqlDb.GetReaderValue(reader, "n"));
             }
             SqlDb.CommitTransaction(transaction);
+            Assert.Equal(ConnectionState.Closed, connection.State);
             Assert.Empty(SqlDb.ExecuteDataSet("select * from audio").Tables[0].Rows);
         }
     }
