@@ -624,7 +624,7 @@ namespace LorvoNia.DataObjects
 
                         // params
 
-                        DbParameter identityParam = new SqlParameter("@__identity", DbType.Int64);
+                        DbParameter identityParam = new SqlParameter("@__identity", SqlDbType.BigInt);
 
                         identityParam.Direction = ParameterDirection.Output;
 
@@ -816,8 +816,18 @@ namespace LorvoNia.DataObjects
                     stmt = stmt.TrimEnd(new char[] { ',', ' ' }) + ") values (" + "?" + ",?" + ",?" + ",?" + ",?" + ",?" + ",?" + ",?" + ",?" + ",?" + ",";
                     stmt = stmt.TrimEnd(new char[] { ',', ' ' }) + ") ";
 
-                    // Insert via ODBC
+                    // Insert via ODBC, in a transaction opened here when the caller passed none, so
+                    // the insert and the select of its key run together
 
+                    bool localTransaction = false;
+
+                    if ((transaction == null))
+                    {
+
+                        transaction = MultiDb.BeginTransaction();
+
+                        localTransaction = true;
+                    }
                     try
                     {
 
@@ -837,16 +847,28 @@ namespace LorvoNia.DataObjects
 
                         // execute
 
-                        MultiDb.ExecuteCommand(stmt, pams.ToArray());
+                        MultiDb.ExecuteCommand(stmt, transaction, pams.ToArray());
 
                         // Update Identity
 
-                        ob.AcousticianID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(AcousticianID) from Acoustician"));
+                        ob.AcousticianID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(AcousticianID) from Acoustician", transaction));
 
+
+                        if (localTransaction == true)
+                            MultiDb.CommitTransaction(transaction);
                     }
                     catch
                     {
+
+                        if (localTransaction == true)
+                            MultiDb.RollbackTransaction(transaction);
                         throw;
+                    }
+                    finally
+                    {
+
+                        if (localTransaction == true)
+                            transaction.Dispose();
                     }
 
                 }
@@ -948,7 +970,7 @@ namespace LorvoNia.DataObjects
                         {
 
                             if (performUpdate)
-                                MultiDb.ExecuteCommand(stmt, pams.ToArray());
+                                MultiDb.ExecuteCommand(stmt, transaction, pams.ToArray());
 
                         }
                         catch
@@ -975,7 +997,9 @@ namespace LorvoNia.DataObjects
         public static void Delete(long objectID, DbTransaction transaction)
         {
 
-            Delete(Acoustician.GetByID(objectID, transaction), transaction);
+            Acoustician ob = Acoustician.GetByID(objectID, transaction);
+            if (ob != null)
+                Delete(ob, transaction);
 
         }
 

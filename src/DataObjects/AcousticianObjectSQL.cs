@@ -596,7 +596,7 @@ namespace LorvoNia.DataObjects
                 {
                     // Set up the parameters list
 
-                    SqlParameter identity = new SqlParameter("@__identity", DbType.Int64);
+                    SqlParameter identity = new SqlParameter("@__identity", SqlDbType.BigInt);
                     identity.Direction = ParameterDirection.Output;
 
 					List<SqlParameter> pList;
@@ -774,9 +774,10 @@ namespace LorvoNia.DataObjects
 
         public static void Delete(long objectID, SqlTransaction transaction)
         {
-            // An ID with no row gives null here, and Delete then throws NullReferenceException
-            // when raising the Deleting event.
-            Delete(GetByID(objectID, transaction), transaction);
+            // An ID with no row gives null here, and there is nothing to delete.
+            AcousticianObjectSQL ob = GetByID(objectID, transaction);
+            if (ob != null)
+                Delete(ob, transaction);
         }
 
         public static void Delete(AcousticianObjectSQL ob)

@@ -453,7 +453,7 @@ namespace LorvoNia.DataObjects
 
                     try
                     {
-                        SqlParameter identity = new SqlParameter("@__identity", DbType.Int64);
+                        SqlParameter identity = new SqlParameter("@__identity", SqlDbType.BigInt);
                         identity.Direction = ParameterDirection.Output;
                         List<DbParameter> parameters = new List<DbParameter>();
                         parameters.Add(identity);
@@ -570,6 +570,15 @@ namespace LorvoNia.DataObjects
                     qs = qs.TrimEnd(new char[] { ',', ' ' });
                     qs += ") ";
 
+                    // As on SQL Server, a transaction is opened here only when the caller passed
+                    // none, so the insert and the select of its key below run together.
+                    bool mustEndTransaction = false;
+                    if (transaction == null)
+                    {
+                        transaction = MultiDb.BeginTransaction();
+                        mustEndTransaction = true;
+                    }
+
                     //DBNull values are not allowed in prepared command
                     try
                     {
@@ -581,16 +590,21 @@ namespace LorvoNia.DataObjects
                         parameters.Add(new OdbcParameter("?", ob.Coment));
                         parameters.Add(new OdbcParameter("?", ob.DataLeftAC3));
                         parameters.Add(new OdbcParameter("?", ob.DataRightAC3));
-                        // On ODBC the insert runs without the passed transaction.
-                        MultiDb.ExecuteCommand(qs, parameters.ToArray());
+                        MultiDb.ExecuteCommand(qs, transaction, parameters.ToArray());
 
-                        // The new ID is taken as the largest ID in the table after the insert.
-                        // This assumes no other insert lands in between.
-                        ob.ID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(ID) from Audio"));
+                        // The new ID is taken as the largest ID in the table after the insert,
+                        // within the same transaction, so no other insert lands in between.
+                        ob.ID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(ID) from Audio", transaction));
+                        if (mustEndTransaction) MultiDb.CommitTransaction(transaction);
                     }
                     catch (Exception ex)
                     {
+                        if (mustEndTransaction) MultiDb.RollbackTransaction(transaction);
                         throw;
+                    }
+                    finally
+                    {
+                        if (mustEndTransaction) transaction.Dispose();
                     }
                 }
                 else
@@ -646,7 +660,7 @@ namespace LorvoNia.DataObjects
 
                         try
                         {
-                            if (saveAtAll) MultiDb.ExecuteCommand(qs, parameters.ToArray());
+                            if (saveAtAll) MultiDb.ExecuteCommand(qs, transaction, parameters.ToArray());
                         }
                         catch (Exception ex)
                         {
@@ -668,11 +682,13 @@ namespace LorvoNia.DataObjects
         }
 
         /// <summary>
-        /// When no row has this ID, GetByID returns null and the delete that follows throws.
+        /// When no row has this ID, GetByID returns null and nothing is deleted.
         /// </summary>
         public static void Delete(long objectID, DbTransaction transaction)
         {
-            Delete(Audio.GetByID(objectID, transaction), transaction);
+            Audio ob = Audio.GetByID(objectID, transaction);
+            if (ob != null)
+                Delete(ob, transaction);
         }
 
         public static void Delete(Audio ob)

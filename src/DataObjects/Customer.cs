@@ -675,7 +675,7 @@ namespace LorvoNia.DataObjects {
           try {
             // The output parameter is added first; SqlClient binds by name, so its position in the
             // list does not matter.
-            DbParameter param_ident = new SqlParameter("@__identity", System.Data.DbType.Int64);
+            DbParameter param_ident = new SqlParameter("@__identity", System.Data.SqlDbType.BigInt);
             param_ident.Direction = System.Data.ParameterDirection.Output;
             List<DbParameter> parms = new List<DbParameter>();
             parms.Add(param_ident);
@@ -854,6 +854,13 @@ namespace LorvoNia.DataObjects {
           stmt += ") values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,";
           stmt = stmt.TrimEnd(new char[] { ',', ' ' });
           stmt += ") ";
+          // As on SQL Server, a transaction is opened here when the caller passed none, so the
+          // insert and the select of its key below run together.
+          bool isInternalTransaction = false;
+          if (transaction == null) {
+            transaction = MultiDb.BeginTransaction();
+            isInternalTransaction = true;
+          }
           try {
             List<OdbcParameter> parms = new List<OdbcParameter>();
             parms.Add(new OdbcParameter("?", ob.LastName));
@@ -875,16 +882,25 @@ namespace LorvoNia.DataObjects {
             parms.Add(new OdbcParameter("?", ob.Email));
             parms.Add(new OdbcParameter("?", ob.HealthInsuranceCompany));
             parms.Add(new OdbcParameter("?", ob.CustomerNumber));
-            // This call passes no transaction, so the DBIsam insert runs outside any caller
-            // transaction.
-            MultiDb.ExecuteCommand(stmt, (DbParameter[])parms.ToArray());
+            MultiDb.ExecuteCommand(stmt, transaction, (DbParameter[])parms.ToArray());
 
-            // The new ID is taken as the highest CustomerID after the insert. That relies on this
-            // insert having produced the largest key.
-            ob.CustomerID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(CustomerID) from Customers"));
+            // The new ID is taken as the highest CustomerID after the insert, within the same
+            // transaction, so no other insert can come between them.
+            ob.CustomerID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(CustomerID) from Customers", transaction));
+            if (isInternalTransaction) {
+              MultiDb.CommitTransaction(transaction);
+            }
           }
           catch (Exception e) {
+            if (isInternalTransaction) {
+              MultiDb.RollbackTransaction(transaction);
+            }
             throw;
+          }
+          finally {
+            if (isInternalTransaction) {
+              transaction.Dispose();
+            }
           }
         }
         else {
@@ -975,7 +991,7 @@ namespace LorvoNia.DataObjects {
             stmt += " where CustomerID = ?";
             try {
               if (dbUpdate) {
-                MyDBISAMDb.ExecuteCommand(stmt, parms.ToArray());
+                MultiDb.ExecuteCommand(stmt, transaction, (DbParameter[])parms.ToArray());
               }
             }
             catch (Exception e) {
@@ -1005,8 +1021,11 @@ namespace LorvoNia.DataObjects {
     }
 
     public static void Delete(long objectID, DbTransaction transaction) {
-      // When no row has this ID, GetByID returns null and the delete receives a null object.
-      Delete(GetByID(objectID, transaction), transaction);
+      // When no row has this ID, there is nothing to delete.
+      Customer ob = GetByID(objectID, transaction);
+      if (ob != null) {
+        Delete(ob, transaction);
+      }
     }
 
     /// <summary>

@@ -772,13 +772,21 @@ namespace LorvoNia.DataObjects
                     parameters.Add(new OdbcParameter("?", ob.CustomerNumber));
                     
 
-                    MyDBISAMDb.ExecuteCommand(stmt, parameters.ToArray());
-                    
-                    // The new record's id is taken as the highest CustomerID in the table after
-                    // the insert. It is set through the property, so listeners get a CustomerID
-                    // change.
-                    stmt = "select max(" + PersonsObject.IdColumnName + ") from " + PersonsObject.TableName;
-                    ob.CustomerID = Convert.ToInt32(MyDBISAMDb.ExecuteScalar(stmt, new OdbcParameter[0]));
+                    // The insert and the read of its id share one transaction, so no other insert
+                    // comes between them; leaving the using without a commit rolls it back.
+                    using (OdbcConnection connection = new OdbcConnection(MyDBISAMDb.ConnectionString))
+                    {
+                        connection.Open();
+                        OdbcTransaction transaction = connection.BeginTransaction();
+                        MyDBISAMDb.ExecuteCommand(stmt, transaction, parameters.ToArray());
+
+                        // The new record's id is taken as the highest CustomerID in the table after
+                        // the insert. It is set through the property, so listeners get a CustomerID
+                        // change.
+                        stmt = "select max(" + PersonsObject.IdColumnName + ") from " + PersonsObject.TableName;
+                        ob.CustomerID = Convert.ToInt32(MyDBISAMDb.ExecuteScalar(stmt, transaction, new OdbcParameter[0]));
+                        transaction.Commit();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -937,9 +945,10 @@ namespace LorvoNia.DataObjects
 
         public static void Delete(long objectID)
         {
-            // When no row has this id, GetByID returns null and the call below throws
-            // NullReferenceException at the Deleting event.
-            PersonsObject.Delete(PersonsObject.GetByID(objectID));
+            // When no row has this id, GetByID returns null and nothing is deleted.
+            PersonsObject ob = PersonsObject.GetByID(objectID);
+            if (ob != null)
+                PersonsObject.Delete(ob);
         }
 
         public static void Delete(PersonsObject ob)

@@ -845,7 +845,7 @@ namespace LorvoNia.DataObjects
                     }
                     try
                     {
-                        System.Data.IDataParameter outparm = new System.Data.SqlClient.SqlParameter("@__identity", System.Data.DbType.Int64);
+                        System.Data.IDataParameter outparm = new System.Data.SqlClient.SqlParameter("@__identity", System.Data.SqlDbType.BigInt);
                         outparm.Direction = System.Data.ParameterDirection.Output;
                         List<DbParameter> parameters = new List<DbParameter>();
                         parameters.Add((System.Data.Common.DbParameter)outparm);
@@ -1085,8 +1085,7 @@ namespace LorvoNia.DataObjects
             }
             else if (GlobalInfo.DatabaseType == MultiDb.DatabaseType.DBIsam)
             {
-                // Statements in the ODBC branch are issued through the ExecuteCommand overload
-                // that takes no transaction argument.
+                // Statements in the ODBC branch run in the caller's transaction when one is passed.
                 if (savedOb == null)
                 {
                     // The columns here must match the placeholders below and the parameters
@@ -1098,6 +1097,14 @@ namespace LorvoNia.DataObjects
                     stmt += ") values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,";
                     stmt = stmt.TrimEnd(new char[] { ',', ' ' });
                     stmt += ") ";
+                    // As on SQL Server, a transaction is opened here only when the caller passed
+                    // none, so the insert and the select of its key below run together.
+                    bool existingTransaction = false;
+                    if (transaction == null)
+                    {
+                        transaction = MultiDb.BeginTransaction();
+                        existingTransaction = true;
+                    }
                     try
                     {
                         // Unlike the SQL Server branch, values go through unchanged here. Empty
@@ -1129,14 +1136,29 @@ namespace LorvoNia.DataObjects
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.ExtParamsRight));
                         parameters.Add((System.Data.Common.DbParameter)new System.Data.Odbc.OdbcParameter("?", ob.EvokeIndicators));
                         List<System.Data.Common.DbParameter> parms = parameters;
-                        MultiDb.ExecuteCommand(stmt, parms.ToArray());
-                        // SessionID is taken as the largest key in the table after the insert.
-                        // This relies on the new row having the highest SessionID.
-                        ob.SessionID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(SessionID) from Sessions"));
+                        MultiDb.ExecuteCommand(stmt, transaction, parms.ToArray());
+                        // SessionID is taken as the largest key in the table after the insert,
+                        // within the same transaction, so no other insert comes between them.
+                        ob.SessionID = Convert.ToInt32(MultiDb.ExecuteScalar("select max(SessionID) from Sessions", transaction));
+                        if (existingTransaction)
+                        {
+                            MultiDb.CommitTransaction(transaction);
+                        }
                     }
                     catch (Exception)
                     {
+                        if (existingTransaction)
+                        {
+                            MultiDb.RollbackTransaction(transaction);
+                        }
                         throw;
+                    }
+                    finally
+                    {
+                        if (existingTransaction)
+                        {
+                            transaction.Dispose();
+                        }
                     }
                 }
                 else
@@ -1285,9 +1307,8 @@ namespace LorvoNia.DataObjects
 
                         try
                         {
-                            // Same as line 987 for the ODBC branch.
                             if(allowSave)
-                                MultiDb.ExecuteCommand(stmt, parameters.ToArray());
+                                MultiDb.ExecuteCommand(stmt, transaction, parameters.ToArray());
                         }
                         catch (Exception)
                         {
@@ -1312,7 +1333,9 @@ namespace LorvoNia.DataObjects
         /// </summary>
         public static void Delete(long objectID, System.Data.Common.DbTransaction transaction)
         {
-            Delete(Session.GetByID(objectID, transaction), transaction);
+            Session ob = Session.GetByID(objectID, transaction);
+            if (ob != null)
+                Delete(ob, transaction);
         }
 
         public static void Delete(Session ob)

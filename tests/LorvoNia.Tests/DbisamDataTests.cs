@@ -1,7 +1,9 @@
 using System;
 using System.Configuration;
 using System.Data;
+using System.Data.Common;
 using System.Data.Odbc;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using LorvoNia.DataObjects;
@@ -34,7 +36,7 @@ namespace LorvoNia.Tests
             Assert.True(loaded.Sex);
             DateTime? stampBefore = loaded.Changed;
 
-            string log = Db.LogOf((writer, on) => { MyDBISAMDb.Log = writer; MyDBISAMDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
             {
                 loaded.City = "Bonn";
                 Customer.Save(loaded);
@@ -55,6 +57,49 @@ namespace LorvoNia.Tests
 
             Customer.Delete(second.CustomerID);
             Assert.Equal(new[] { first.CustomerID }, Customer.GetAll().Select(c => c.CustomerID));
+        }
+
+        [Fact]
+        public void SavesInACallersTransactionAreUndoneByItsRollbackAndNoConnectionStaysOpen()
+        {
+            int openBefore = OpenDatabaseFiles();
+            Customer kept = new Customer { LastName = "Alt" };
+            Customer.Save(kept);
+            Audio audio = new Audio { CustomerID = kept.CustomerID };
+            Audio.Save(audio);
+            Assert.Equal(1, Convert.ToInt32(MultiDb.ExecuteScalar("select count(*) from Audio")));
+            Assert.Single(MultiDb.ExecuteDataSet("select * from Customers").Tables[0].Rows);
+            Assert.Equal(openBefore, OpenDatabaseFiles());
+
+            DbTransaction transaction = MultiDb.BeginTransaction();
+            DbConnection connection = transaction.Connection;
+            Customer added = new Customer { LastName = "Neu" };
+            Customer.Save(added, transaction);
+            kept.City = "Bonn";
+            Customer.Save(kept, transaction);
+            audio.Coment = "changed";
+            Audio.Save(audio, transaction);
+            Audio.Save(new Audio { CustomerID = added.CustomerID }, transaction);
+            Session.Save(new Session { CustomerID = added.CustomerID, SessionName = "S" }, transaction);
+            Acoustician.Save(new Acoustician { Lastname = "Ohr" }, transaction);
+            Assert.Equal(2, Customer.GetAll(transaction).Count);
+            MultiDb.RollbackTransaction(transaction);
+
+            Assert.Equal(ConnectionState.Closed, connection.State);
+            Assert.Equal("Alt", Customer.GetAll().Single().LastName);
+            Assert.Equal("", Customer.GetByID(kept.CustomerID).City);
+            Assert.Equal("", Audio.GetAll().Single().Coment);
+            Assert.Empty(Session.GetAll());
+            Assert.Empty(Acoustician.GetAll());
+        }
+
+        /// <summary>How many files of this process are the tests' new database.</summary>
+        private static int OpenDatabaseFiles()
+        {
+            Process ls = Process.Start(new ProcessStartInfo("ls", "-l /proc/" + Process.GetCurrentProcess().Id + "/fd") { UseShellExecute = false, RedirectStandardOutput = true });
+            string files = ls.StandardOutput.ReadToEnd();
+            ls.WaitForExit();
+            return files.Split('\n').Count(line => line.EndsWith("/newdb.sqlite"));
         }
 
         [Fact]
@@ -206,6 +251,10 @@ namespace LorvoNia.Tests
             config.Save(ConfigurationSaveMode.Modified);
             try
             {
+                MyDBISAMDb.PatchDataBase();
+                config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                Assert.Null(config.AppSettings.Settings["DBPatched"]);
+
                 MyDBISAMDb.ExecuteCommand("create table Audio (ID INTEGER PRIMARY KEY, CustomerID INTEGER)");
                 MyDBISAMDb.ExecuteCommand("create table Sessions (SessionID INTEGER PRIMARY KEY, CustomerID INTEGER)");
                 MyDBISAMDb.ExecuteCommand("create table Customers (CustomerID INTEGER PRIMARY KEY, Lastname VARCHAR(100))");
