@@ -6,7 +6,7 @@ namespace LorvoNia.Helpers
 
     public static class ComboHelper
     {
-        public static void SetStandarSetStandardProperties(RadMultiColumnComboBox box)
+        public static void SetStandardProperties(RadMultiColumnComboBox box)
         {
             box.MultiColumnComboBoxElement.DropDownWidth = box.Width;
             box.EditorControl.AutoSizeColumnsMode = GridViewAutoSizeColumnsMode.Fill;

@@ -33,7 +33,7 @@ namespace LorvoNia.Helpers
         static MultiDb()
         {
             Init(GlobalInfo.DatabaseType);
-            LoggindEnabled = false;
+            LoggingEnabled = false;
             Log = null;
         }
 
@@ -55,7 +55,7 @@ namespace LorvoNia.Helpers
             set { commandTimeoutValue = value; }
         }
 
-        public static bool LoggindEnabled
+        public static bool LoggingEnabled
         {
             get { return loggingEnabledValue; }
             set { loggingEnabledValue = value; }
@@ -561,7 +561,7 @@ namespace LorvoNia.Helpers
         /// </summary>
         private static void LogCommand(DbCommand command)
         {
-            if (LoggindEnabled && Log != null)
+            if (LoggingEnabled && Log != null)
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine("-------------------------------------------------------------");

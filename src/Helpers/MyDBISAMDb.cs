@@ -23,7 +23,7 @@ namespace LorvoNia.Helpers
         /// <summary>
         /// Identifica se o log esta ativo ou nao.
         /// </summary>
-        public static bool LoggindEnabled { get; set; }
+        public static bool LoggingEnabled { get; set; }
 
         /// <summary>
         /// Container onde os comandos estao sendo jogados.
@@ -53,7 +53,7 @@ namespace LorvoNia.Helpers
             // ConnectionString is taken as a copy at this point. If connectionStringBuilder is
             // changed later, the commands do not see it unless ConnectionString is set again.
             ConnectionString = connectionStringBuilder.ToString();
-            LoggindEnabled = false;
+            LoggingEnabled = false;
             Log = null;
         }
 
@@ -282,9 +282,9 @@ namespace LorvoNia.Helpers
         /// </summary>
         private static void LogCommand(OdbcCommand command)
         {
-            // Logging happens only when both LoggindEnabled is true and Log is set. The
+            // Logging happens only when both LoggingEnabled is true and Log is set. The
             // constructor leaves it turned off.
-            if (LoggindEnabled && Log != null)
+            if (LoggingEnabled && Log != null)
             {
                 StringBuilder sb = new StringBuilder();
 

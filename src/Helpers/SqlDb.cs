@@ -18,7 +18,7 @@ namespace LorvoNia.Helpers
 		
 		static string connectionString;
 		static int commandTimeout;
-		static bool loggindEnabled;
+		static bool loggingEnabled;
 		static TextWriter log;
 		
 		#endregion
@@ -51,7 +51,7 @@ namespace LorvoNia.Helpers
 				commandTimeout = 30;
 			
 			// - set the default log-endpoint
-			loggindEnabled = false;
+			loggingEnabled = false;
 			log = null;
 		}
 		
@@ -80,9 +80,9 @@ namespace LorvoNia.Helpers
 		/// <summary>
 		/// A command is only written out when this is true and Log is not null.
 		/// </summary>
-		public static bool LoggindEnabled {
-			get { return loggindEnabled; }
-			set { loggindEnabled = value; }
+		public static bool LoggingEnabled {
+			get { return loggingEnabled; }
+			set { loggingEnabled = value; }
 		}
 
 		public static TextWriter Log {
@@ -424,7 +424,7 @@ namespace LorvoNia.Helpers
 		
 		private static void LogCommand(SqlCommand command)
 		{
-			if (loggindEnabled && log != null)
+			if (loggingEnabled && log != null)
 			{
 				StringBuilder sb = new StringBuilder();
 				sb.AppendLine("-------------------------------------------------------------");

@@ -36,7 +36,7 @@ namespace LorvoNia.Tests
             Assert.True(loaded.Sex);
             DateTime? stampBefore = loaded.Changed;
 
-            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggingEnabled = on; }, () =>
             {
                 loaded.City = "Bonn";
                 Customer.Save(loaded);
@@ -203,7 +203,7 @@ namespace LorvoNia.Tests
         [Fact]
         public void MyDBISAMDbRunsCommandsAndLogsThem()
         {
-            string log = Db.LogOf((writer, on) => { MyDBISAMDb.Log = writer; MyDBISAMDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { MyDBISAMDb.Log = writer; MyDBISAMDb.LoggingEnabled = on; }, () =>
             {
                 Assert.Equal(1, MyDBISAMDb.ExecuteCommand("insert into Customers (Lastname, Sex, BirthDate) values (?, ?, ?)",
                     new OdbcParameter("?", "O'Neil"), new OdbcParameter("?", true), new OdbcParameter("?", new DateTime(2000, 2, 3))));

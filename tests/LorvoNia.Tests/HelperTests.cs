@@ -192,7 +192,7 @@ namespace LorvoNia.Tests
                 {
                     box.Width = 250;
                     box.EditorControl.DataSource = new List<Item> { new Item { ID = 1, Name = "a" }, new Item { ID = 2, Name = "b" } };
-                    ComboHelper.SetStandarSetStandardProperties(box);
+                    ComboHelper.SetStandardProperties(box);
                     Assert.Equal(250, box.MultiColumnComboBoxElement.DropDownWidth);
                     Assert.Equal(GridViewAutoSizeColumnsMode.Fill, box.EditorControl.AutoSizeColumnsMode);
 

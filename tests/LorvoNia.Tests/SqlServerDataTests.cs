@@ -36,7 +36,7 @@ namespace LorvoNia.Tests
             Assert.Equal(c.First_Created.Value, loaded.First_Created.Value, TimeSpan.FromMilliseconds(5));
             Assert.False(loaded.IsModified());
 
-            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggingEnabled = on; }, () =>
             {
                 loaded.City = "Berlin";
                 Customer.Save(loaded);
@@ -169,7 +169,7 @@ namespace LorvoNia.Tests
         [Fact]
         public void MultiDbRunsCommandsInAndOutsideTransactionsAndLogsThem()
         {
-            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { MultiDb.Log = writer; MultiDb.LoggingEnabled = on; }, () =>
             {
                 Assert.Equal(1, MultiDb.ExecuteCommand("insert into customers ([LastName], [Sex]) values (@Name, @Sex)",
                     new SqlParameter("@Name", "O'Brien"), new SqlParameter("@Sex", true)));
@@ -211,7 +211,7 @@ namespace LorvoNia.Tests
         public void SqlDbRunsCommandsAndAFailingCommandChangesNothing()
         {
             Assert.Equal("Data Source=127.0.0.1,14331;Initial Catalog=olddb;User ID=sa;Password=sa;Encrypt=false", SqlDb.ConnectionString);
-            string log = Db.LogOf((writer, on) => { SqlDb.Log = writer; SqlDb.LoggindEnabled = on; }, () =>
+            string log = Db.LogOf((writer, on) => { SqlDb.Log = writer; SqlDb.LoggingEnabled = on; }, () =>
             {
                 SqlDb.ExecuteCommand("insert into audio ([CustomerID], [Changed]) values (@Id, @When)",
                     new SqlParameter("@Id", 3), new SqlParameter("@When", new DateTime(2020, 1, 31, 14, 5, 0)));
