@@ -20,16 +20,16 @@ namespace LorvoNia.Helpers
         private static string Encrypt(string text, string strEncrKey)
         {
             byte[] key = new byte[0];
-            byte[] buffer2 = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] iv = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
             try
             {
                 key = Encoding.UTF8.GetBytes(strEncrKey.Substring(0, 8));
-                ICryptoTransform transform = new DESCryptoServiceProvider().CreateEncryptor(key, buffer2);
+                ICryptoTransform transform = new DESCryptoServiceProvider().CreateEncryptor(key, iv);
                 byte[] bytes = Encoding.UTF8.GetBytes(text);
                 MemoryStream stream = new MemoryStream();
-                CryptoStream stream2 = new CryptoStream(stream, transform, CryptoStreamMode.Write);
-                stream2.Write(bytes, 0, bytes.Length);
-                stream2.FlushFinalBlock();
+                CryptoStream cryptoStream = new CryptoStream(stream, transform, CryptoStreamMode.Write);
+                cryptoStream.Write(bytes, 0, bytes.Length);
+                cryptoStream.FlushFinalBlock();
                 return Convert.ToBase64String(stream.ToArray());
             }
             catch (Exception exception)
@@ -41,19 +41,18 @@ namespace LorvoNia.Helpers
         private static string Decrypt(string text, string strDecrKey)
         {
             byte[] key = new byte[0];
-            byte[] buffer2 = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
-            byte[] buffer3 = new byte[text.Length];
+            byte[] iv = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] cipherBytes = new byte[text.Length];
             try
             {
                 key = Encoding.UTF8.GetBytes(strDecrKey.Substring(0, 8));
-                ICryptoTransform transform = new DESCryptoServiceProvider().CreateDecryptor(key, buffer2);
-                buffer3 = Convert.FromBase64String(text);
+                ICryptoTransform transform = new DESCryptoServiceProvider().CreateDecryptor(key, iv);
+                cipherBytes = Convert.FromBase64String(text);
                 MemoryStream stream = new MemoryStream();
-                CryptoStream stream2 = new CryptoStream(stream, transform, CryptoStreamMode.Write);
-                stream2.Write(buffer3, 0, buffer3.Length);
-                stream2.FlushFinalBlock();
-                Encoding utf8 = Encoding.UTF8;
-                return utf8.GetString(stream.ToArray());
+                CryptoStream cryptoStream = new CryptoStream(stream, transform, CryptoStreamMode.Write);
+                cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
+                cryptoStream.FlushFinalBlock();
+                return Encoding.UTF8.GetString(stream.ToArray());
             }
             catch (Exception)
             {

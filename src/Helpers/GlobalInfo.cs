@@ -28,29 +28,27 @@ namespace LorvoNia.Helpers
 
         public static string[] GetAssemblyInfoList()
         {
-            ArrayList list = new ArrayList();
-            ArrayList list2 = new ArrayList();
+            ArrayList assemblyNames = new ArrayList();
+            ArrayList assemblies = new ArrayList();
             try
             {
-                foreach (string str in Directory.GetFiles(Application.StartupPath))
+                foreach (string path in Directory.GetFiles(Application.StartupPath))
                 {
-                    string path = str;
                     FileInfo info = new FileInfo(path);
                     if (info.Extension.ToUpper() == ".DLL")
                     {
-                        list.Add(info.Name.Substring(0, info.Name.Length - 4));
+                        assemblyNames.Add(info.Name.Substring(0, info.Name.Length - 4));
                     }
                 }
-                foreach (object obj2 in list)
+                foreach (string assemblyName in assemblyNames)
                 {
-                    string assemblyName = (string)obj2;
                     bool isLoaded = false;
                     foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                     {
                         if (assembly.GetName().Name == assemblyName)
                         {
                             isLoaded = true;
-                            list2.Add(assembly);
+                            assemblies.Add(assembly);
                             break;
                         }
                     }
@@ -58,10 +56,10 @@ namespace LorvoNia.Helpers
                     {
                         try
                         {
-                            Assembly assembly2 = Assembly.LoadFrom(Application.StartupPath + @"\" + assemblyName + ".dll");
-                            if (assembly2 != null)
+                            Assembly loadedAssembly = Assembly.LoadFrom(Application.StartupPath + @"\" + assemblyName + ".dll");
+                            if (loadedAssembly != null)
                             {
-                                list2.Add(assembly2);
+                                assemblies.Add(loadedAssembly);
                             }
                         }
                         catch (Exception)
@@ -75,31 +73,30 @@ namespace LorvoNia.Helpers
             {
             }
             int index = 0;
-            string[] strArray2 = new string[list2.Count];
-            foreach (object obj2 in list2)
+            string[] assemblyInfos = new string[assemblies.Count];
+            foreach (Assembly assembly in assemblies)
             {
-                Assembly assembly3 = (Assembly)obj2;
-                strArray2[index++] = string.Format("{0}  {2}: {1}", assembly3.GetName().Name, assembly3.GetName().Version, Translation.Get("TXT_VERSION"));
+                assemblyInfos[index++] = string.Format("{0}  {2}: {1}", assembly.GetName().Name, assembly.GetName().Version, Translation.Get("TXT_VERSION"));
             }
-            return strArray2;
+            return assemblyInfos;
         }
 
         private static bool ValidateSharedUserDataPath(string sharedUserDataPath)
         {
-            bool flag = true;
+            bool isValid = true;
             try
             {
                 if (!Directory.Exists(sharedUserDataPath))
                 {
                     Directory.CreateDirectory(sharedUserDataPath);
                 }
-                return flag;
+                return isValid;
             }
             catch (Exception)
             {
-                flag = false;
+                isValid = false;
             }
-            return flag;
+            return isValid;
         }
 
         public static string ReplaceConstants(string toReplace)

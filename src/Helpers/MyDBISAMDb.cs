@@ -443,19 +443,17 @@ namespace LorvoNia.Helpers
         /// </summary>
         public static void PatchDataBase()
         {
-            string temp =
+            string SQLAcoustician =
                 @"CREATE TABLE IF NOT EXISTS ""acoustician"" ( ""AcousticianID"" AUTOINC, ""Lastname"" VARCHAR(100), ""Firstname"" VARCHAR(100), ""Street"" VARCHAR(100), ""City"" VARCHAR(100), ""State"" VARCHAR(100), ""Country"" VARCHAR(100), ""ZIP"" VARCHAR(100), ""PhoneBusiness"" VARCHAR(100), ""PhoneMobile"" VARCHAR(100), ""CompanyName"" VARCHAR(100)  LANGUAGE ""ANSI Standard"" SORT ""Default Order"" USER MAJOR VERSION 1  );";
-            // The variable names are the opposite of their SQL: this one adds DataLeftAC3 and the
-            // next one adds DataRightAC3. Both columns are still added.
-            string SQLDataRightAC3 = "Alter Table Audio ADD DataLeftAC3 Memo";
-            string SQLDataLeftAC3 = "Alter Table Audio ADD DataRightAC3 Memo";
+            string SQLDataLeftAC3 = "Alter Table Audio ADD DataLeftAC3 Memo";
+            string SQLDataRightAC3 = "Alter Table Audio ADD DataRightAC3 Memo";
             string SQLNotes = "Alter Table Sessions ADD Notes Memo";
             string SQLProductLeft = "Alter Table Sessions ADD ProductLeft VARCHAR(50)";
             string SQLProductRight = "Alter Table Sessions ADD ProductRight VARCHAR(50)";
             string SQLSerialnumberLeft = "Alter Table Sessions ADD SerialnumberLeft VARCHAR(50)";
             string SQLSerialnumberRight = "Alter Table Sessions ADD SerialnumberRight VARCHAR(50)";
             string SQLIsPanRecord = "Alter Table Sessions ADD IsPanRecord BOOLEAN";
-            string SQLLefttFeModeP1 = "Alter Table Sessions ADD LeftFeModeP1 INTEGER";
+            string SQLLeftFeModeP1 = "Alter Table Sessions ADD LeftFeModeP1 INTEGER";
             string SQLRightFeModeP1 = "Alter Table Sessions ADD RightFeModeP1 INTEGER";
             string SQLLeftFeModeP2 = "Alter Table Sessions ADD LeftFeModeP2 INTEGER";
             string SQLRightFeModeP2 = "Alter Table Sessions ADD RightFeModeP2 INTEGER";
@@ -472,11 +470,11 @@ namespace LorvoNia.Helpers
             {
                 try
                 {
-                    try { MyDBISAMDb.ExecuteCommand(temp); }
-                    catch { }
-                    try { MyDBISAMDb.ExecuteCommand(SQLDataRightAC3); }
+                    try { MyDBISAMDb.ExecuteCommand(SQLAcoustician); }
                     catch { }
                     try { MyDBISAMDb.ExecuteCommand(SQLDataLeftAC3); }
+                    catch { }
+                    try { MyDBISAMDb.ExecuteCommand(SQLDataRightAC3); }
                     catch { }
                     try { MyDBISAMDb.ExecuteCommand(SQLNotes); }
                     catch { }
@@ -490,7 +488,7 @@ namespace LorvoNia.Helpers
                     catch { }
                     try { MyDBISAMDb.ExecuteCommand(SQLIsPanRecord); }
                     catch { }
-                    try { MyDBISAMDb.ExecuteCommand(SQLLefttFeModeP1); }
+                    try { MyDBISAMDb.ExecuteCommand(SQLLeftFeModeP1); }
                     catch { }
                     try { MyDBISAMDb.ExecuteCommand(SQLRightFeModeP1); }
                     catch { }

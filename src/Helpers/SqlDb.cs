@@ -36,12 +36,12 @@ namespace LorvoNia.Helpers
 			// - Read ConnectionString from the Application-config file
 			connectionString = ConfigurationManager.AppSettings.Get("SqlDb.ConnectionString");
 			
-			string encConnectionStringSecrettPart = ConfigurationManager.AppSettings["SqlDb.ConnectionString.Encrypted"];
-			if (null != encConnectionStringSecrettPart)
+			string encConnectionStringSecretPart = ConfigurationManager.AppSettings["SqlDb.ConnectionString.Encrypted"];
+			if (null != encConnectionStringSecretPart)
 			{
 				// The decrypted text is appended as is, so the plain part must end exactly where
 				// the secret part begins (for example with "Password=").
-				connectionString += Encryption.DecryptText(string.Format("{0}", encConnectionStringSecrettPart));
+				connectionString += Encryption.DecryptText(string.Format("{0}", encConnectionStringSecretPart));
 			}
 
 			// - Read CommandTimeout from the Application-config file
@@ -302,8 +302,8 @@ namespace LorvoNia.Helpers
 					command.Connection = connection;
 					connection.Open();
 					
-					using (SqlDataAdapter command2 = new SqlDataAdapter(command))
-						command2.Fill(result);
+					using (SqlDataAdapter dataAdapter = new SqlDataAdapter(command))
+						dataAdapter.Fill(result);
 				}
 				finally
 				{
@@ -316,8 +316,8 @@ namespace LorvoNia.Helpers
 				command.Transaction = transaction;
 				command.Connection = transaction.Connection;
 
-				using (SqlDataAdapter command2 = new SqlDataAdapter(command))
-					command2.Fill(result);
+				using (SqlDataAdapter dataAdapter = new SqlDataAdapter(command))
+					dataAdapter.Fill(result);
 			}
 			
 			return result;
@@ -429,9 +429,8 @@ namespace LorvoNia.Helpers
 				StringBuilder sb = new StringBuilder();
 				sb.AppendLine("-------------------------------------------------------------");
 				
-				foreach(object o in command.Parameters)
+				foreach(SqlParameter p in command.Parameters)
 				{
-					SqlParameter p = (SqlParameter) o;
 					sb.AppendFormat("declare {0} {1} {2}",p.ParameterName, p.SqlDbType, Environment.NewLine);
 					sb.AppendFormat("set {0} = {1} {2}",p.ParameterName, GetFormattedValue(p), Environment.NewLine);
 				}
@@ -440,9 +439,8 @@ namespace LorvoNia.Helpers
 				if (command.CommandType == CommandType.StoredProcedure)
 				{
 					string parameters = "";
-					foreach(object o in command.Parameters)
+					foreach(SqlParameter p in command.Parameters)
 					{
-						SqlParameter p = (SqlParameter) o;
 						parameters += p.ParameterName + ", ";
 					}
 					sb.AppendFormat("exec {0} {1} {2}", command.CommandText, parameters.TrimEnd(' ',','), Environment.NewLine);
@@ -465,12 +463,12 @@ namespace LorvoNia.Helpers
       /// </summary>
       private static string GetFormattedValue(SqlParameter p)
       {
-          string val2 = "null";
+          string val = "null";
           try
           {
               // en-US keeps '.' as the decimal point and '/' as the date separator, so 1234.5 is
               // logged as 1234.5 whatever the UI culture is.
-              CultureInfo invariantCulture = CultureInfo.GetCultureInfo("en-US");
+              CultureInfo usCulture = CultureInfo.GetCultureInfo("en-US");
               
               if (p.Value != null && !DBNull.Value.Equals(p.Value) && p.Direction != ParameterDirection.Output && p.Direction != ParameterDirection.ReturnValue)
               {
@@ -485,14 +483,14 @@ namespace LorvoNia.Helpers
                       case SqlDbType.SmallInt:
                       case SqlDbType.SmallMoney:
                       case SqlDbType.TinyInt:
-                          val2 = string.Format(invariantCulture.NumberFormat, "{0}", p.Value);
+                          val = string.Format(usCulture.NumberFormat, "{0}", p.Value);
                           break;
 
                       case SqlDbType.Bit:
                           if(Convert.ToBoolean(p.Value))
-                              val2 = "1";
+                              val = "1";
                           else
-                              val2 = "0";
+                              val = "0";
                           break;
 
                       case SqlDbType.Binary:
@@ -502,7 +500,7 @@ namespace LorvoNia.Helpers
                       case SqlDbType.Variant:
                       case SqlDbType.Udt:
 					  case SqlDbType.Structured:
-                          val2 = string.Format("null /* {0} */", p.Value);
+                          val = string.Format("null /* {0} */", p.Value);
                           break;
 
                       case SqlDbType.DateTime:
@@ -513,7 +511,7 @@ namespace LorvoNia.Helpers
 					  case SqlDbType.DateTimeOffset:
 					  	// Fractional seconds, and the offset of DateTimeOffset values, are not
 					  	// written.
-					  	val2 = string.Format(invariantCulture,"'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
+					  	val = string.Format(usCulture,"'{0:yyyy/MM/dd HH:mm:ss}'", p.Value);
                           break;
                       case SqlDbType.Char:
                       case SqlDbType.NChar:
@@ -523,7 +521,7 @@ namespace LorvoNia.Helpers
                       case SqlDbType.Text:
                       case SqlDbType.VarChar:
 					  case SqlDbType.Xml:
-                          val2 = string.Format("'{0}'", p.Value);
+                          val = string.Format("'{0}'", p.Value);
                           break;
                   }
               }
@@ -532,7 +530,7 @@ namespace LorvoNia.Helpers
           catch (Exception)
           { }
 
-          return val2;
+          return val;
       }
 	}
 }

@@ -139,19 +139,19 @@ namespace LorvoNia.Helpers
 			
 			if (ex != null)
 			{
-				int level2 = 1;
+				int exceptionLevel = 1;
 				// Keeps the outermost exception passed in; the loop below moves the local variable
 				// on to inner exceptions.
 				lastException = ex;
 				
 				// Exceptions are numbered from the outside in: 1 is the exception passed in, 2 its
 				// InnerException, and so on.
-				traceMessage.AppendFormat("\t Exceptionlevel: {1} - " + "{0}" + Environment.NewLine, ex.Message, level2++);
+				traceMessage.AppendFormat("\t Exceptionlevel: {1} - " + "{0}" + Environment.NewLine, ex.Message, exceptionLevel++);
 
 				while (ex.InnerException != null)
 				{
 					ex = ex.InnerException;
-					traceMessage.AppendFormat("\t Exceptionlevel: {1} - " + "{0}" + Environment.NewLine, ex.Message, level2++);
+					traceMessage.AppendFormat("\t Exceptionlevel: {1} - " + "{0}" + Environment.NewLine, ex.Message, exceptionLevel++);
 				}
 				
 				// The stack trace written at Error level is that of the innermost exception, since
