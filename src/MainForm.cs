@@ -118,10 +118,8 @@ namespace LorvoNia
             // ticked.
             this.gvSQLServer.AllowEditRow = true;
 
-            GridViewColumn column;
-            foreach (GridViewDataColumn section in gvSQLServer.MasterTemplate.Columns)
+            foreach (GridViewDataColumn column in gvSQLServer.MasterTemplate.Columns)
             {
-                column = section;
                 switch (column.HeaderText)
                 {
                     case "FirstName":
@@ -154,9 +152,8 @@ namespace LorvoNia
             }
 
             // Only Import stays editable; all data columns are read-only.
-            foreach (GridViewDataColumn section in gvSQLServer.MasterTemplate.Columns)
+            foreach (GridViewDataColumn column in gvSQLServer.MasterTemplate.Columns)
             {
-                column = section;
                 if (column.HeaderText.Equals("Import"))
                 {
                     column.ReadOnly = false;
@@ -196,10 +193,8 @@ namespace LorvoNia
         {
             gvDBIsam.AllowEditRow = true;
 
-            GridViewColumn column;
-            foreach (GridViewDataColumn section in gvDBIsam.MasterTemplate.Columns)
+            foreach (GridViewDataColumn column in gvDBIsam.MasterTemplate.Columns)
             {
-                column = section;
                 switch (column.HeaderText)
                 {
                     case "FirstName":
@@ -226,9 +221,8 @@ namespace LorvoNia
             }
 
             // The new-database grid is view-only: no column can be edited.
-            foreach (GridViewDataColumn section in gvDBIsam.MasterTemplate.Columns)
+            foreach (GridViewDataColumn column in gvDBIsam.MasterTemplate.Columns)
             {
-                column = section;
                 column.ReadOnly = true;
             }
         }
@@ -248,7 +242,7 @@ namespace LorvoNia
 
         private void Transfer()
         {
-              List<CustomerData> trnasferList = new List<CustomerData>();
+              List<CustomerData> transferList = new List<CustomerData>();
 
             // Every Customer, Audio and Session call goes to whichever database MultiDb.Init last
             // selected. Switching to DBIsam here makes all the Save calls below write to the new
@@ -286,9 +280,9 @@ namespace LorvoNia
                         d.customer = cus;
                         d.audios = GetAudiosForCustomer(cus);
                         d.sessions = GetSessionsForCustomer(cus);
-                        trnasferList.Add(d);
+                        transferList.Add(d);
                     }
-                    foreach (CustomerData cd in trnasferList)
+                    foreach (CustomerData cd in transferList)
                     {          
                         //Copy customer
                         Customer c = new Customer();

@@ -336,7 +336,7 @@ namespace LorvoNia.DataObjects
         {
 
 
-            Acoustician tmp = ((Acoustician)(GetByID(this.AcousticianID, transaction)));
+            Acoustician tmp = GetByID(this.AcousticianID, transaction);
 
             // Refresh values...
 

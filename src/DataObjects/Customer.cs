@@ -1239,7 +1239,7 @@ namespace LorvoNia.DataObjects {
         }
       }
       DataTable table = new DataTable();
-      using (DbDataReader reader = MultiDb.ExecuteReader(sqlQuery, (DbTransaction)null, parms.ToArray())) {
+      using (DbDataReader reader = MultiDb.ExecuteReader(sqlQuery, null, parms.ToArray())) {
         table.Load(reader);
       }
       return table;

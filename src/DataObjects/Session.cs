@@ -14,7 +14,7 @@ namespace LorvoNia.DataObjects
 
         private int sessionID;
         private int customerID;
-        private Nullable<int> acousticionID;
+        private Nullable<int> acousticianID;
         private string sessionName;
         private Nullable<DateTime> date;
         private string deviceNameLeft;
@@ -51,7 +51,7 @@ namespace LorvoNia.DataObjects
         {
             this.sessionID = 0;
             this.customerID = 0;
-            this.acousticionID = null;
+            this.acousticianID = null;
             this.sessionName = string.Empty;
             // DateTime.Now is the local time at construction. It is not the time of the save.
             this.date = DateTime.Now;
@@ -137,12 +137,12 @@ namespace LorvoNia.DataObjects
 
         public Nullable<int> AcousticianID
         {
-            get { return this.acousticionID; }
+            get { return this.acousticianID; }
             set
             {
-                if (this.acousticionID != value)
+                if (this.acousticianID != value)
                 {
-                    this.acousticionID = value;
+                    this.acousticianID = value;
                     this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("AcousticianID"));
                 }
             }
@@ -510,7 +510,7 @@ namespace LorvoNia.DataObjects
 
         public void Refresh(bool full)
         {
-            this.Refresh(full, (DbTransaction)null);
+            this.Refresh(full, null);
         }
 
         public void Refresh(DbTransaction transaction)
@@ -531,7 +531,7 @@ namespace LorvoNia.DataObjects
                 // Fields are assigned directly rather than through the properties. No
                 // PropertyChanged events are raised during a refresh.
                 if (!this.IsModified("CustomerID")) this.customerID = refreshOb.customerID;
-                if (!this.IsModified("AcousticianID")) this.acousticionID = refreshOb.acousticionID;
+                if (!this.IsModified("AcousticianID")) this.acousticianID = refreshOb.acousticianID;
                 if (!this.IsModified("SessionName")) this.sessionName = refreshOb.sessionName;
                 if (!this.IsModified("Date")) this.date = refreshOb.date;
                 if (!this.IsModified("DeviceNameLeft")) this.deviceNameLeft = refreshOb.deviceNameLeft;
@@ -559,7 +559,7 @@ namespace LorvoNia.DataObjects
             else
             {
                 this.customerID = refreshOb.customerID;
-                this.acousticionID = refreshOb.acousticionID;
+                this.acousticianID = refreshOb.acousticianID;
                 this.sessionName = refreshOb.sessionName;
                 this.date = refreshOb.date;
                 this.deviceNameLeft = refreshOb.deviceNameLeft;
@@ -610,9 +610,9 @@ namespace LorvoNia.DataObjects
             else
                 this.customerID = 0;
             if (!reader.IsDBNull(reader.GetOrdinal("AcousticianID")))
-                this.acousticionID = Convert.ToInt32(reader["AcousticianID"]);
+                this.acousticianID = Convert.ToInt32(reader["AcousticianID"]);
             else
-                this.acousticionID = null;
+                this.acousticianID = null;
             if (!reader.IsDBNull(reader.GetOrdinal("SessionName")))
                 this.sessionName = Convert.ToString(reader["SessionName"]);
             else
@@ -720,7 +720,7 @@ namespace LorvoNia.DataObjects
         {
             target.sessionID = source.sessionID;
             target.customerID = source.customerID;
-            target.acousticionID = source.acousticionID;
+            target.acousticianID = source.acousticianID;
             target.sessionName = source.sessionName;
             target.date = source.date;
             target.deviceNameLeft = source.deviceNameLeft;
@@ -757,7 +757,7 @@ namespace LorvoNia.DataObjects
         /// </summary>
         public static List<Session> GetAll()
         {
-            return Get(Session.defaultSelectStmt, (DbTransaction)null);
+            return Get(Session.defaultSelectStmt, null);
         }
 
         public static List<Session> GetAll(System.Data.Common.DbTransaction transaction)
@@ -767,7 +767,7 @@ namespace LorvoNia.DataObjects
 
         public static Session GetByID(long id)
         {
-            return Session.GetByID(id, (DbTransaction)null);
+            return Session.GetByID(id, null);
         }
 
         /// <summary>
@@ -806,7 +806,7 @@ namespace LorvoNia.DataObjects
 
         public static void Save(Session ob)
         {
-            Session.Save(ob, (DbTransaction)null);
+            Session.Save(ob, null);
         }
 
         public static void Save(Session ob, DbTransaction transaction)
@@ -1325,7 +1325,7 @@ namespace LorvoNia.DataObjects
 
         public static void Delete(long objectID)
         {
-            Delete(objectID, (DbTransaction)null);
+            Delete(objectID, null);
         }
         /// <summary>
         /// The session is loaded first so that the Deleting and Deleted events fire on a populated
@@ -1340,7 +1340,7 @@ namespace LorvoNia.DataObjects
 
         public static void Delete(Session ob)
         {
-            Delete(ob, (DbTransaction)null);
+            Delete(ob, null);
         }
         /// <summary>
         /// Deleting is raised before any transaction starts. Deleted is raised only if the delete
