@@ -847,8 +847,6 @@ namespace LorvoNia.DataObjects
         /// </summary>
         public static string GetGraphDictionary(Dictionary<string, List<Point>> graphs)
         {
-            string gd = string.Empty;
-
             StringBuilder sb = new StringBuilder();
 
             foreach (KeyValuePair<string, List<Point>> kvp in graphs)
@@ -859,10 +857,7 @@ namespace LorvoNia.DataObjects
                 }
             }
 
-            gd = sb.ToString();
-
-
-            return gd;
+            return sb.ToString();
         }
 
 
